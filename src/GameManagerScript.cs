@@ -294,6 +294,7 @@ public class GameManagerScript : MonoBehaviour
 			GetComponent<PeriodicEffectScript>().enabled = false;
 			m_uiScriptInstance.HideHud();
 			UserData.Current.SetScore(m_currentLevelIndex, TotalScore);
+			AnalyticManagerScript.LevelCompleted(m_currentLevelIndex, TotalScore);
 			LevelVictoryPanel.GetComponent<LevelVictoryPanelScript>().SetupAndShow(m_currentLevelIndex + 1, TotalScore, CurrentLevelData.StarsRequirements);
 			if(!UserData.Current.IsPremium)
 			{

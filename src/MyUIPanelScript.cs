@@ -126,6 +126,7 @@ public class MyUIPanelScript : MonoBehaviour {
 	protected virtual void Update()
 	{
 		CheckStuckPanel();
+		HandleBackKey();
 	}
 
 	/// <summary>

@@ -96,7 +96,7 @@ public class PowerUpHolderScript : MonoBehaviour
         {
 			// Slot 0 is never offered in time-limited levels; the bonus arrays are indexed by
 			// slot.
-			if(UserData.Current.Bonuses[i] != null && UserData.Current.Bonuses[i].m_type != UserData.BonusType.None &&
+			if(UserData.Current.Bonuses[i] != null && UserData.Current.Bonuses[i].m_type != Bonus.BONUS_TYPE.NONE &&
 			   (i != 0 || p_levelType != LevelData.LevelType.TimeLimited ))
 			{
 				BonusSlots[i].GetComponent<UIButton>().isEnabled = true;

@@ -137,7 +137,7 @@ public class SlotMachineSceneManagerScript : MonoBehaviour
                     // them.
                     UserData.Current.Bonuses[1].Counter++;
                     l_amount = 1;
-                    AnalyticManagerScript.SlotMachineBeesSmallWin();
+                    AnalyticManagerScript.SlotMachineBombSmallWin();
                 }
                 else
                 {

@@ -1,0 +1,218 @@
+// Stand-in for Unity's Input, Time, Screen, Application, PlayerPrefs, Resources, Debug and small helper types.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Text.Json;
+
+namespace UnityEngine
+{
+	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+
+	public enum KeyCode
+	{
+		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
+		UpArrow = 273, DownArrow, RightArrow, LeftArrow, Menu = 319
+	}
+
+	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+
+	public struct Touch
+	{
+		public int fingerId;
+		public Vector2 position;
+		public Vector2 deltaPosition;
+		public TouchPhase phase;
+	}
+
+	/// <summary>Fed by Player.PressKey/SetTouch/SetMouse for the next frame.</summary>
+	public static class Input
+	{
+		internal static HashSet<KeyCode> s_pendingKeys = new HashSet<KeyCode>(), s_keys = new HashSet<KeyCode>();
+		internal static Touch? s_fedTouch, s_touch;
+		internal static bool s_wantDown, s_down, s_wasDown;
+		public static Vector3 mousePosition;
+
+		internal static void BeginFrame()
+		{
+			s_keys = s_pendingKeys;
+			s_pendingKeys = new HashSet<KeyCode>();
+			s_wasDown = s_down;
+			s_down = s_wantDown;
+			if (s_fedTouch.HasValue)
+			{
+				Touch t = s_fedTouch.Value;
+				t.deltaPosition = s_touch.HasValue ? t.position - s_touch.Value.position : Vector2.zero;
+				s_touch = t;
+				s_fedTouch = null;
+			}
+		}
+
+		internal static void EndFrame()
+		{
+			s_keys.Clear();
+			if (!s_touch.HasValue) return;
+			Touch t = s_touch.Value;
+			if (t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled) s_touch = null;
+			else
+			{
+				t.phase = TouchPhase.Stationary;
+				t.deltaPosition = Vector2.zero;
+				s_touch = t;
+			}
+		}
+
+		internal static void Reset()
+		{
+			s_pendingKeys.Clear();
+			s_keys.Clear();
+			s_fedTouch = s_touch = null;
+			s_wantDown = s_down = s_wasDown = false;
+			mousePosition = Vector3.zero;
+		}
+
+		public static int touchCount { get { return s_touch.HasValue ? 1 : 0; } }
+		public static Touch GetTouch(int p_index) { return s_touch.Value; }
+		public static bool GetKeyDown(KeyCode p_key) { return s_keys.Contains(p_key); }
+		public static bool GetKey(KeyCode p_key) { return s_keys.Contains(p_key); }
+		public static bool GetMouseButton(int p_button) { return p_button == 0 && s_down; }
+		public static bool GetMouseButtonDown(int p_button) { return p_button == 0 && s_down && !s_wasDown; }
+		public static bool GetMouseButtonUp(int p_button) { return p_button == 0 && !s_down && s_wasDown; }
+	}
+
+	public static class Time
+	{
+		public static float deltaTime { get { return Player.Step; } }
+		public static float smoothDeltaTime { get { return Player.Step; } }
+		public static float time { get { return (float)Player.s_time; } }
+		public static int frameCount { get { return Player.s_frame; } }
+	}
+
+	public static class Screen
+	{
+		public static int width = 640;
+		public static int height = 960;
+	}
+
+	public static class Application
+	{
+		/// <summary>Loads the scene at the end of the current frame.</summary>
+		public static void LoadLevel(string p_name) { Player.s_pendingLevel = p_name; }
+		public static string loadedLevelName { get { return Player.CurrentScene; } }
+		public static void OpenURL(string p_url)
+		{
+			if (!Player.Quiet) Console.WriteLine("OpenURL: " + p_url);
+			Player.OpenedUrls.Add(p_url);
+		}
+		public static void Quit() { Player.QuitRequested = true; }
+		/// <summary>Env UNITY_DATA_PATH, else a folder under the temp folder; created.</summary>
+		public static string dataPath
+		{
+			get
+			{
+				string path = Environment.GetEnvironmentVariable("UNITY_DATA_PATH") ?? Path.Combine(Path.GetTempPath(), "unity-data");
+				Directory.CreateDirectory(path);
+				return path;
+			}
+		}
+	}
+
+	/// <summary>Keys kept in a JSON file at Player.PrefsPath, written on every change.</summary>
+	public static class PlayerPrefs
+	{
+		internal static Dictionary<string, string> s_data;
+
+		static Dictionary<string, string> Data
+		{
+			get
+			{
+				if (s_data == null)
+					s_data = File.Exists(Player.PrefsPath) ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(Player.PrefsPath)) : new Dictionary<string, string>();
+				return s_data;
+			}
+		}
+
+		static string Get(string p_key, char p_type)
+		{
+			string v;
+			return Data.TryGetValue(p_key, out v) && v[0] == p_type ? v.Substring(2) : null;
+		}
+		static void Set(string p_key, char p_type, string p_value)
+		{
+			Data[p_key] = p_type + ":" + p_value;
+			Save();
+		}
+
+		public static string GetString(string p_key, string p_default = "") { return Get(p_key, 's') ?? p_default; }
+		public static int GetInt(string p_key, int p_default = 0) { string v = Get(p_key, 'i'); return v == null ? p_default : int.Parse(v, CultureInfo.InvariantCulture); }
+		public static float GetFloat(string p_key, float p_default = 0f) { string v = Get(p_key, 'f'); return v == null ? p_default : float.Parse(v, CultureInfo.InvariantCulture); }
+		public static void SetString(string p_key, string p_value) { Set(p_key, 's', p_value); }
+		public static void SetInt(string p_key, int p_value) { Set(p_key, 'i', p_value.ToString(CultureInfo.InvariantCulture)); }
+		public static void SetFloat(string p_key, float p_value) { Set(p_key, 'f', p_value.ToString("R", CultureInfo.InvariantCulture)); }
+		public static bool HasKey(string p_key) { return Data.ContainsKey(p_key); }
+		public static void DeleteKey(string p_key) { Data.Remove(p_key); Save(); }
+		public static void DeleteAll() { Data.Clear(); Save(); }
+		public static void Save()
+		{
+			string dir = Path.GetDirectoryName(Path.GetFullPath(Player.PrefsPath));
+			Directory.CreateDirectory(dir);
+			File.WriteAllText(Player.PrefsPath, JsonSerializer.Serialize(Data));
+		}
+	}
+
+	public class TextAsset : Object
+	{
+		public string text;
+		public byte[] bytes;
+	}
+
+	/// <summary>Reads Resources/&lt;name&gt;.&lt;any extension&gt; beside the running program as a TextAsset.</summary>
+	public static class Resources
+	{
+		public static Object Load(string p_name) { return Load(p_name, typeof(Object)); }
+		public static Object Load(string p_name, Type p_type)
+		{
+			if (!p_type.IsAssignableFrom(typeof(TextAsset))) return null;
+			string path = Path.Combine(AppContext.BaseDirectory, "Resources", p_name);
+			string dir = Path.GetDirectoryName(path);
+			if (!Directory.Exists(dir)) return null;
+			string[] files = Directory.GetFiles(dir, Path.GetFileName(path) + ".*");
+			if (files.Length == 0) return null;
+			Array.Sort(files, StringComparer.Ordinal);
+			byte[] bytes = File.ReadAllBytes(files[0]);
+			TextAsset t = new TextAsset { bytes = bytes, text = File.ReadAllText(files[0]) };
+			t.m_name = Path.GetFileName(p_name);
+			return t;
+		}
+		public static T Load<T>(string p_name) where T : Object { return (T)Load(p_name, typeof(T)); }
+	}
+
+	public static class Debug
+	{
+		public static void Log(object p_message) { Print("", p_message); }
+		public static void LogWarning(object p_message) { Print("Warning: ", p_message); }
+		public static void LogError(object p_message) { Print("Error: ", p_message); }
+		static void Print(string p_prefix, object p_message) { if (!Player.Quiet) Console.WriteLine(p_prefix + p_message); }
+	}
+
+	public class GUIContent
+	{
+		public string text;
+		public GUIContent() { }
+		public GUIContent(string p_text) { text = p_text; }
+	}
+
+	/// <summary>Copy puts the content's text on Player.Clipboard.</summary>
+	public class TextEditor
+	{
+		public GUIContent content = new GUIContent();
+		public void SelectAll() { }
+		public void Copy() { Player.Clipboard = content.text; }
+	}
+
+	public struct LayerMask
+	{
+		static readonly string[] s_names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "NGUI" };
+		public static int NameToLayer(string p_name) { return p_name == "" ? -1 : Array.IndexOf(s_names, p_name); }
+	}
+}
