@@ -285,7 +285,7 @@ public class FriendsServiceManagerScript : MonoBehaviour {
 					}
 				}
 			}
-			ScoreWereRetrieved = true;
+			ScoreWereRetrieved = p_response.error == null;
 		}catch(Exception e){
 			Debug.LogError("Error parsing scores: " + e.StackTrace);
 			LevelUsersScores = null;
@@ -294,6 +294,6 @@ public class FriendsServiceManagerScript : MonoBehaviour {
 	public static bool ScoreWereRetrieved = false;
 
 	void ProcessUserCreate(WWW p_response){
-		UserWasCreated = true;
+		UserWasCreated = p_response.error == null;
 	}
 }

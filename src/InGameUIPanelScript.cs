@@ -103,8 +103,7 @@ public class InGameUIPanelScript : MonoBehaviour {
 
 	public bool IsBonusSelected(int p_slotIndex)
 	{
-		// The holder builds its flags in Start.
-		return PowerUpHolder.IsSelected != null && PowerUpHolder.IsBonusSelected(p_slotIndex);
+		return PowerUpHolder.IsBonusSelected(p_slotIndex);
 	}
 
 	public void UpdateStarsProgress(int p_score, int[] p_starsScoreRequirements)

@@ -1,0 +1,240 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using Facebook;
+using UnityEngine;
+using Xunit;
+
+public class ServicesAndDebugTests : GameTest
+{
+	/// <summary>Level 0 won in the Game scene: the victory panel with its leaderboard.</summary>
+	void WinLevel0()
+	{
+		Load("Game");
+		Run(2);
+		Press("TutorialButton", "TutorialPanelClick");
+		Run(6);
+		Tap("Node0");
+		Run(8);
+	}
+
+	/// <summary>A call to the game service, as FriendsServiceManagerScript makes them.</summary>
+	static string Service(string p_api, string p_body, string p_query = "")
+	{
+		return new WWW("http://game-service.example/berryhill/ws/index.php" + p_query, p_body == null ? null : Encoding.UTF8.GetBytes(p_body),
+			new Dictionary<string, string> { { "api", p_api } }).text;
+	}
+
+	/// <summary>A friend of the player with a score of 900 on level 1.</summary>
+	static void FriendAnn()
+	{
+		FB.PlayerFriends = "2000:Ann";
+		Service("setScore", "{\"score\":{\"user_id\":\"2000\",\"level\":1,\"value\":900}}");
+	}
+
+	static void Offline(bool p_offline)
+	{
+		Environment.SetEnvironmentVariable("http_proxy", p_offline ? "http://127.0.0.1:1" : GameService.Start());
+	}
+
+	string Row(int p_row, string p_child)
+	{
+		return Find("Friend" + p_row + "/" + p_child).GetComponent<UILabel>().text;
+	}
+
+	[Fact]
+	public void LeaderboardLogsInShowsFriendsScoresSendsScoresAndLogsOut()
+	{
+		FriendAnn();
+		UserData.Current.SetScore(5, 700);
+		WinLevel0();
+		Assert.NotNull(Find("FacebookLoginPanel"));
+		int l_bees = UserData.Current.BeesCount;
+
+		Press("FacebookLoginButton", "FacebookLoginClick");
+		Run(1);
+
+		Assert.Equal(new[] { "Ann", "900", "Player", "400" }, new[] { Row(1, "Name"), Row(1, "Score"), Row(2, "Name"), Row(2, "Score") });
+		Assert.Null(Find("Friend3"));
+		Assert.NotNull(Find("Friend1/Avatar").GetComponent<UITexture>().mainTexture);
+		Assert.Equal(l_bees + 20, UserData.Current.BeesCount);
+		Assert.Contains("\"1\":{\"2000\":900,\"1000\":400},\"6\":{\"1000\":700}", Service("getScores", null, "?user_id=1000"));
+		Assert.Empty(UserData.Current.ScoresToSync);
+
+		Press("LogoutButton", "FacebookLogoutClick");
+		Assert.NotNull(Find("FacebookLoginPanel"));
+		Assert.False(FB.IsLoggedIn);
+		Press("FacebookLoginButton", "FacebookLoginClick");
+		Run(1);
+		Assert.NotNull(Find("Friend1"));
+		Assert.Equal(l_bees + 20, UserData.Current.BeesCount);
+	}
+
+	[Fact]
+	public void LeaderboardWaitsForThePingAndRetriesAfterAnError()
+	{
+		FriendAnn();
+		try
+		{
+			Offline(true);
+			WinLevel0();
+			Assert.NotNull(Find("NetworkErrorIcon"));
+			Offline(false);
+			Press("RefreshNetworkButton", "RefreshNetworkClick");
+			Assert.NotNull(Find("FacebookLoginPanel"));
+
+			// The user create fails, then the scores fetch; no background send runs between the steps.
+			UserData.Current.ScoresToSync.Clear();
+			Offline(true);
+			Press("FacebookLoginButton", "FacebookLoginClick");
+			Run(1);
+			Assert.NotNull(Find("ErrorIcon"));
+			Offline(false);
+			// Called without a frame, so the create is sent online and the fetch it leads to offline.
+			Find("LeaderboardPanel").GetComponent<LeaderboardPanelScript>().RefreshErrorClick();
+			Offline(true);
+			Run(0.5f);
+			Assert.NotNull(Find("ErrorIcon"));
+
+			Offline(false);
+			Press("RefreshErrorButton", "RefreshErrorClick");
+			Run(0.5f);
+			Assert.Equal("Ann", Row(1, "Name"));
+		}
+		finally
+		{
+			Offline(false);
+		}
+	}
+
+	[Fact]
+	public void AvatarIsDownloadedSavedAndReadFromTheCacheForSixHours()
+	{
+		FB.IsLoggedIn = true;
+		FacebookImageLoaderScript l_loader = new GameObject("Avatar").AddComponent<FacebookImageLoaderScript>();
+		UITexture l_texture = l_loader.gameObject.AddComponent<UITexture>();
+		string l_file = Path.Combine(Application.dataPath, "2000_avatar");
+		l_loader.LoadPicture("2000");
+		Player.Frame();
+		Assert.Equal(File.ReadAllBytes(Path.Combine(Application.dataPath, "facebook_placeholder.png")), File.ReadAllBytes(l_file));
+
+		File.WriteAllBytes(l_file, new byte[] { 1, 2, 3 });
+		l_loader.LoadPicture("2000");
+		Player.Frame();
+		Assert.Equal(new byte[] { 1, 2, 3 }, ((Texture2D)l_texture.mainTexture).EncodeToPNG());
+
+		DateTime l_old = DateTime.Now.AddHours(-7);
+		PlayerPrefs.SetString("2000_avatar_date", l_old.Year + "|" + l_old.Month + "|" + l_old.Day + "|" + l_old.Hour);
+		l_loader.LoadPicture("2000");
+		Player.Frame();
+		Assert.NotEqual(3, ((Texture2D)l_texture.mainTexture).EncodeToPNG().Length);
+	}
+
+	[Fact]
+	public void BannerIsShownFromLevel3AndHiddenForANonPremiumPlayerOnly()
+	{
+		SessionData.Current.CurrentlyPlayedLevelIndex = 3;
+		Load("Game");
+		Run(1.5f);
+		Assert.True(Assert.Single(GoogleMobileAd.Banners).IsVisible);
+		Press("GameManager", "GoHomeClick");
+		Assert.False(GoogleMobileAd.Banners[0].IsVisible);
+
+		UserData.Current.UnlockPremiumMode();
+		Load("Game");
+		Run(1.5f);
+		Assert.Single(GoogleMobileAd.Banners);
+	}
+
+	[Fact]
+	public void InterstitialShowsFromLevel4EveryEightMinutesWhileNoPanelIsOpen()
+	{
+		SessionData.Current.TimeOfLastIntersticialAd = DateTime.Now.AddMinutes(-9);
+		Load("levelSelection1");
+		Run(1.5f);
+		Assert.Equal(0, GoogleMobileAd.InterstitialsShown);
+
+		for (int i = 0; i < 4; i++)
+			UserData.Current.SetScore(i, 1000);
+		Load("levelSelection1");
+		Press("AboutButton", "AboutClick");
+		Run(1.5f);
+		Assert.Equal(0, GoogleMobileAd.InterstitialsShown);
+		Press("AboutPanel/CloseButton", "Hide");
+		Run(1);
+		Assert.Equal(1, GoogleMobileAd.InterstitialsShown);
+
+		Load("levelSelection1");
+		Run(1.5f);
+		Assert.Equal(1, GoogleMobileAd.InterstitialsShown);
+	}
+
+	[Fact]
+	public void AnalyticsHitOfAVictoryReachesTheTracker()
+	{
+		WinLevel0();
+		GoogleAnalytics.Hit l_hit = GoogleAnalytics.Hits.Find(h => h.Action == "Level complete");
+		Assert.Equal(new object[] { "Progression", "Level 1", 400 }, new object[] { l_hit.Category, l_hit.Label, l_hit.Value });
+	}
+
+	[Fact]
+	public void DebugLanguageButtonCyclesAndLevelsButtonLoadsTheLevels()
+	{
+		LevelData.Levels = null;
+		Load("SplashScreen");
+		Player.Frame();
+		Assert.NotNull(LevelData.Levels);
+		List<string> l_languages = new List<string>();
+		for (int i = 0; i < 8; i++)
+		{
+			Press("DebugLangButton", "SwitchLang");
+			l_languages.Add(Find("DebugLangButton").GetComponent<UILabel>().text);
+		}
+		Assert.Equal(new[] { "Italian", "Portuguese", "Spanish", "Finnish", "German", "Polish", "French", "English" }, l_languages);
+		Assert.Equal("English", Localization.language);
+	}
+
+	[Fact]
+	public void DebugScenesBlobViewerWrapsEyesFollowThePointerBillingShowsTheSphere()
+	{
+		Load("DebugBlobSprite");
+		Player.Frame();
+		Press("PrevButton", "PrevClick");
+		Assert.Equal("4 Blob_4", Find("NameLabel").GetComponent<UILabel>().text + " " + Find("SpriteRight").GetComponent<SpriteRenderer>().sprite.name);
+		Press("NextButton", "NextClick");
+		Assert.Equal("0 Blob_0", Find("NameLabel").GetComponent<UILabel>().text + " " + Find("SpriteLeft").GetComponent<SpriteRenderer>().sprite.name);
+
+		Load("DebugEyes");
+		Player.Frame();
+		Transform l_pupil = Find("PupilRight").transform;
+		Vector3 l_rest = l_pupil.position;
+		Player.SetMouse(Camera.main.WorldToScreenPoint(new Vector3(3, 0, 0)), true);
+		Player.Frame();
+		Assert.Equal(0.2f, Vector3.Distance(l_rest, l_pupil.position), 3);
+		Assert.True(l_pupil.position.x > l_rest.x);
+		Player.SetMouse(Vector3.zero, false);
+		Player.Frame();
+		Assert.Equal(l_rest, l_pupil.position);
+
+		Load("AdTestUnibill");
+		Assert.Null(Find("Sphero"));
+		Run(1);
+		Assert.NotNull(Find("Sphero"));
+	}
+
+	[Fact]
+	public void DebugIsCopiedToTheClipboardAndViewportFitsItsCorners()
+	{
+		PlayerPrefs.SetString("DEBUG", "debug log");
+		Load("Game");
+		Press("GameManager", "CopyDebugToClipboard");
+		Assert.Equal("debug log", Player.Clipboard);
+
+		Load("levelSelection1");
+		Player.Frame();
+		Camera l_camera = Find("ViewportCamera").GetComponent<Camera>();
+		// Corners 6 x 10 units apart under a camera showing 20 units over 640 x 960 pixels.
+		Assert.Equal(new[] { 0.45f, 0.5f, 0.5f }, new[] { l_camera.rect.width, l_camera.rect.height, l_camera.orthographicSize });
+	}
+}
