@@ -226,12 +226,14 @@ public class GoPremiumPanelScript :MyUIPanelScript
 
     void onCancelled(PurchasableItem item)
     {
+        SetupPrices();
         ErrorPanel.GetComponent<MyUIPanelScript>().ShowUp();
         Debug.Log("Purchase cancelled: " + item.Id);
     }
 
     void onFailed(PurchasableItem item)
     {
+        SetupPrices();
         ErrorPanel.GetComponent<MyUIPanelScript>().ShowUp();
         Debug.Log("Purchase failed: " + item.Id);
     }

@@ -222,21 +222,23 @@ public class StoreAndSplashTests : GameTest
 	}
 
 	[Fact]
-	public void PremiumShowsPricesRefusesAnUnpaidPurchaseAndUnlocksOnAPaidOne()
+	public void PremiumShowsPricesAfterEachRefusedUnpaidPurchaseAndUnlocksOnAPaidOne()
 	{
 		ToMap();
 		Press("GoPremiumButton", "GoPremiumClick");
 		Run(0.5f);
 		string[] l_prices = { "$2.99", "$4.99", "$9.99" };
-		for (int i = 0; i < 3; i++)
-			Assert.Equal(l_prices[i], Label("PremiumItem" + (i + 1) + "/Price"));
-
-		Press("PremiumItem1", "Buy1");
-		Run(1);
-		Assert.NotNull(Find("PremiumErrorPanel"));
-		Assert.False(UserData.Current.IsPremium);
-		Press("PremiumErrorPanel", "Hide");
-		Run(0.5f);
+		for (int l_try = 0; l_try < 2; l_try++)
+		{
+			Press("PremiumItem1", "Buy1");
+			Run(1);
+			Assert.NotNull(Find("PremiumErrorPanel"));
+			Assert.False(UserData.Current.IsPremium);
+			for (int i = 0; i < 3; i++)
+				Assert.Equal(l_prices[i], Label("PremiumItem" + (i + 1) + "/Price"));
+			Press("PremiumErrorPanel", "Hide");
+			Run(0.5f);
+		}
 
 		Unibiller.ApproveNextPurchase();
 		Press("PremiumItem2", "Buy2");
