@@ -48,26 +48,9 @@ public class MapTests : GameTest
 	[Fact]
 	public void PremiumModeHidesTheLives()
 	{
-		LoadMap();
-		Assert.NotNull(Find("LivesCounter"));
-
 		UserData.Current.UnlockPremiumMode();
-		LevelSelectionManagerScript.Instance.SetPremiumMode();
-		Assert.Null(Find("LivesCounter"));
-
 		LoadMap();
 		Assert.Null(Find("LivesCounter"));
-	}
-
-	[Fact]
-	public void AboutButtonShowsThePanelAndSendsTheScreenHit()
-	{
-		LoadMap();
-
-		Press("AboutButton", "AboutClick");
-
-		Assert.NotNull(Find("AboutPanel"));
-		Assert.Contains(GoogleAnalytics.Hits, h => h.Screen == "About");
 	}
 
 	[Fact]

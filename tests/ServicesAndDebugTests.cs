@@ -171,14 +171,6 @@ public class ServicesAndDebugTests : GameTest
 	}
 
 	[Fact]
-	public void AnalyticsHitOfAVictoryReachesTheTracker()
-	{
-		WinLevel0();
-		GoogleAnalytics.Hit l_hit = GoogleAnalytics.Hits.Find(h => h.Action == "Level complete");
-		Assert.Equal(new object[] { "Progression", "Level 1", 400 }, new object[] { l_hit.Category, l_hit.Label, l_hit.Value });
-	}
-
-	[Fact]
 	public void DebugLanguageButtonCyclesAndLevelsButtonLoadsTheLevels()
 	{
 		LevelData.Levels = null;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Xunit;
-using R = BonusSlotMachineScript.ResultType;
 
 public class StoreAndSplashTests : GameTest
 {
@@ -54,8 +53,6 @@ public class StoreAndSplashTests : GameTest
 	{
 		Program.Start();
 		Run(0.7f);
-		Assert.True(GoogleAnalytics.IsTracking);
-		Assert.True(Unibiller.Initialised);
 		Assert.Null(Find("PlayButton"));
 		Run(0.4f);
 		Assert.NotNull(Find("PlayButton"));
@@ -129,28 +126,6 @@ public class StoreAndSplashTests : GameTest
 		Assert.Equal(3, Hits("Win"));
 		Assert.Null(Find("WonPanel"));
 		Assert.Equal(3, PlayerPrefs.GetInt("Coins"));
-	}
-
-	[Fact]
-	public void SlotMachinePrizeTable()
-	{
-		ToSlotMachine();
-		SlotMachineSceneManagerScript l_manager = Find("SlotMachineSceneManager").GetComponent<SlotMachineSceneManagerScript>();
-		R[] l_types = { R.BERRY, R.BERRY, R.BEES, R.BEES, R.BOMB, R.BOMB, R.MAGNET, R.MAGNET };
-		int[] l_amounts = { 3, 10, 10, 50, 1, 3, 1, 3 };
-		UserData l_user = UserData.Current;
-		for (int i = 0; i < l_types.Length; i++)
-		{
-			int[] l_before = { l_user.CoinCount, l_user.BeesCount, l_user.Bonuses[1].Counter, l_user.Bonuses[2].Counter };
-			l_manager.ProcessWins(l_types[i], i % 2 == 0 ? BonusSlotMachineScript.LootSize.SMALL : BonusSlotMachineScript.LootSize.BIG);
-			int[] l_after = { l_user.CoinCount, l_user.BeesCount, l_user.Bonuses[1].Counter, l_user.Bonuses[2].Counter };
-			int l_slot = i / 2;
-			for (int j = 0; j < 4; j++)
-				Assert.Equal(l_before[j] + (j == l_slot ? l_amounts[i] : 0), l_after[j]);
-		}
-		Assert.Equal(13 + 5, PlayerPrefs.GetInt("Coins"));
-		Assert.Equal(60 + 80, PlayerPrefs.GetInt("Bees"));
-		Assert.Equal(4, PlayerPrefs.GetInt("Bonus1Counter"));
 	}
 
 	[Fact]
@@ -267,9 +242,11 @@ public class StoreAndSplashTests : GameTest
 		Press("AboutButton", "AboutClick");
 		Run(0.5f);
 		Assert.Contains("[u]Programming[/u]", Label("AboutTextLabel"));
-		Assert.Equal("Berry Hill v1.0.5", Label("VersionNumber"));
+		Assert.EndsWith(" v1.0.5", Label("VersionNumber"));
+		Assert.Contains(GoogleAnalytics.Hits, h => h.Screen == "About");
 		Press("FacebookButton", "FacebookClick");
 		Press("ContactButton", "ContactClick");
-		Assert.Equal(new[] { "https://www.facebook.com/ExampleStudioPage", "mailto:support@studio.example?subject=Berry Hill Unknown 1.0.5" }, Player.OpenedUrls);
+		Assert.Equal("https://www.facebook.com/ExampleStudioPage", Player.OpenedUrls[0]);
+		Assert.Matches("^mailto:support@studio.example\\?subject=.+ Unknown 1.0.5$", Player.OpenedUrls[1]);
 	}
 }

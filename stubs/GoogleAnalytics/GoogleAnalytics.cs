@@ -14,14 +14,12 @@ public class GoogleAnalytics
 	}
 
 	public static GoogleAnalytics Client = new GoogleAnalytics();
-	public static bool IsTracking;
 	/// <summary>For tests: every hit sent, oldest first.</summary>
 	public static List<Hit> Hits = new List<Hit>();
 
 	public static void StartTracking()
 	{
 		Debug.Log("Analytics: tracking started");
-		IsTracking = true;
 	}
 
 	public void SendEventHit(string p_category, string p_action, string p_label, int p_value)
@@ -36,10 +34,9 @@ public class GoogleAnalytics
 		Hits.Add(new Hit { Screen = p_screen });
 	}
 
-	/// <summary>For tests: not tracking, no hits.</summary>
+	/// <summary>For tests: no hits.</summary>
 	public static void Reset()
 	{
-		IsTracking = false;
 		Hits.Clear();
 	}
 }

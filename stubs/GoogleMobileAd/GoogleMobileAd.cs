@@ -5,14 +5,12 @@ using UnityEngine;
 
 public enum GADBannerSize
 {
-	BANNER,
 	SMART_BANNER
 }
 
 public class GoogleMobileAdBanner
 {
 	public bool ShowOnLoad = true;
-	public bool IsLoaded;
 	public bool IsVisible;
 
 	public void Show()
@@ -53,10 +51,9 @@ public static class GoogleMobileAd
 	const float LOAD_DELAY = 1f;
 
 	public static GoogleMobileAdController controller = new GoogleMobileAdController();
-	/// <summary>For tests: every banner created, the interstitials shown, the test devices added.</summary>
+	/// <summary>For tests: every banner created, the interstitials shown.</summary>
 	public static List<GoogleMobileAdBanner> Banners = new List<GoogleMobileAdBanner>();
 	public static int InterstitialsShown;
-	public static List<string> TestDevices = new List<string>();
 
 	/// <summary>The banner loads a moment later and shows itself then if ShowOnLoad.</summary>
 	public static GoogleMobileAdBanner CreateAdBanner(TextAnchor p_anchor, GADBannerSize p_size)
@@ -66,7 +63,6 @@ public static class GoogleMobileAd
 		Banners.Add(l_banner);
 		Player.Schedule(LOAD_DELAY, delegate
 		{
-			l_banner.IsLoaded = true;
 			Debug.Log("Ads: banner loaded");
 			if (l_banner.ShowOnLoad)
 				l_banner.Show();
@@ -89,15 +85,13 @@ public static class GoogleMobileAd
 	public static void AddTestDevice(string p_deviceId)
 	{
 		Debug.Log("Ads: test device " + p_deviceId);
-		TestDevices.Add(p_deviceId);
 	}
 
-	/// <summary>For tests: no listeners, banners, interstitials or test devices.</summary>
+	/// <summary>For tests: no listeners, banners or interstitials.</summary>
 	public static void Reset()
 	{
 		controller = new GoogleMobileAdController();
 		Banners.Clear();
 		InterstitialsShown = 0;
-		TestDevices.Clear();
 	}
 }

@@ -8,7 +8,6 @@ using Unibill.Impl;
 public enum UnibillState
 {
 	SUCCESS,
-	SUCCESS_WITH_ERRORS,
 	CRITICAL_ERROR
 }
 

@@ -29,7 +29,6 @@ namespace UnityEngine
 		public Vector3(float p_x, float p_y) { x = p_x; y = p_y; z = 0; }
 		public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
 		public static Vector3 one { get { return new Vector3(1, 1, 1); } }
-		public static Vector3 up { get { return new Vector3(0, 1, 0); } }
 		public float sqrMagnitude { get { return x * x + y * y + z * z; } }
 		public float magnitude { get { return Mathf.Sqrt(sqrMagnitude); } }
 		public static float Distance(Vector3 p_a, Vector3 p_b) { return (p_a - p_b).magnitude; }
@@ -79,12 +78,9 @@ namespace UnityEngine
 
 	public static class Mathf
 	{
-		public const float Deg2Rad = (float)Math.PI / 180f;
 		public const float Rad2Deg = 180f / (float)Math.PI;
 		public static float Clamp(float p_v, float p_min, float p_max) { return p_v < p_min ? p_min : p_v > p_max ? p_max : p_v; }
-		public static int Clamp(int p_v, int p_min, int p_max) { return p_v < p_min ? p_min : p_v > p_max ? p_max : p_v; }
 		public static float Abs(float p_v) { return Math.Abs(p_v); }
-		public static int Abs(int p_v) { return Math.Abs(p_v); }
 		public static float Min(float p_a, float p_b) { return p_a < p_b ? p_a : p_b; }
 		public static int Min(int p_a, int p_b) { return p_a < p_b ? p_a : p_b; }
 		public static float Max(float p_a, float p_b) { return p_a > p_b ? p_a : p_b; }
@@ -99,8 +95,6 @@ namespace UnityEngine
 		public Color(float p_r, float p_g, float p_b, float p_a) { r = p_r; g = p_g; b = p_b; a = p_a; }
 		public Color(float p_r, float p_g, float p_b) : this(p_r, p_g, p_b, 1f) { }
 		public static Color white { get { return new Color(1, 1, 1); } }
-		public static Color black { get { return new Color(0, 0, 0); } }
-		public static Color clear { get { return new Color(0, 0, 0, 0); } }
 		public static bool operator ==(Color p_a, Color p_b) { return p_a.r == p_b.r && p_a.g == p_b.g && p_a.b == p_b.b && p_a.a == p_b.a; }
 		public static bool operator !=(Color p_a, Color p_b) { return !(p_a == p_b); }
 		public override bool Equals(object p_o) { return p_o is Color && this == (Color)p_o; }
@@ -116,7 +110,6 @@ namespace UnityEngine
 		public Vector3 max { get { return center + extents; } }
 		public void SetMinMax(Vector3 p_min, Vector3 p_max) { extents = (p_max - p_min) * 0.5f; center = p_min + extents; }
 		public void Encapsulate(Vector3 p_point) { SetMinMax(Vector3.Min(min, p_point), Vector3.Max(max, p_point)); }
-		public void Encapsulate(Bounds p_b) { Encapsulate(p_b.min); Encapsulate(p_b.max); }
 	}
 
 	public struct Rect

@@ -58,19 +58,15 @@ namespace UnityEngine
 
 	public class AudioClip : Object
 	{
-		public float length;
 	}
 
 	public class AudioSource : Behaviour
 	{
-		internal bool m_playing;
 		public AudioClip clip;
 		public float volume = 1f;
 		public bool loop;
-		public bool isPlaying { get { return m_playing; } }
-		public void Play() { m_playing = true; }
-		public void Stop() { m_playing = false; }
-		public void PlayOneShot(AudioClip p_clip) { }
+		public void Play() { }
+		public void Stop() { }
 		public void PlayOneShot(AudioClip p_clip, float p_volume) { }
 	}
 
@@ -78,7 +74,6 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		public float orthographicSize = 5f;
-		public bool orthographic = true;
 		public Rect rect = new Rect(0, 0, 1, 1);
 
 		/// <summary>First active camera whose object is tagged "MainCamera".</summary>
@@ -128,13 +123,6 @@ namespace UnityEngine
 		internal int m_hash;
 		internal float m_time;
 		internal bool m_ended;
-
-		public static int StringToHash(string p_name)
-		{
-			uint h = 2166136261;
-			foreach (char c in p_name) h = (h ^ c) * 16777619;
-			return (int)h;
-		}
 
 		public void Play(int p_stateNameHash, int p_layer = -1, float p_normalizedTime = 0f)
 		{

@@ -9,19 +9,13 @@ namespace UnityEngine
 {
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
-	public enum KeyCode
-	{
-		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-		UpArrow = 273, DownArrow, RightArrow, LeftArrow, Menu = 319
-	}
+	public enum KeyCode { Escape = 27 }
 
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+	public enum TextAnchor { LowerCenter }
 
 	public struct Touch
 	{
-		public int fingerId;
 		public Vector2 position;
-		public Vector2 deltaPosition;
 		public TouchPhase phase;
 	}
 
@@ -42,7 +36,6 @@ namespace UnityEngine
 			if (s_fedTouch.HasValue)
 			{
 				Touch t = s_fedTouch.Value;
-				t.deltaPosition = s_touch.HasValue ? t.position - s_touch.Value.position : Vector2.zero;
 				s_touch = t;
 				s_fedTouch = null;
 			}
@@ -57,7 +50,6 @@ namespace UnityEngine
 			else
 			{
 				t.phase = TouchPhase.Stationary;
-				t.deltaPosition = Vector2.zero;
 				s_touch = t;
 			}
 		}
@@ -74,9 +66,7 @@ namespace UnityEngine
 		public static int touchCount { get { return s_touch.HasValue ? 1 : 0; } }
 		public static Touch GetTouch(int p_index) { return s_touch.Value; }
 		public static bool GetKeyDown(KeyCode p_key) { return s_keys.Contains(p_key); }
-		public static bool GetKey(KeyCode p_key) { return s_keys.Contains(p_key); }
 		public static bool GetMouseButton(int p_button) { return p_button == 0 && s_down; }
-		public static bool GetMouseButtonDown(int p_button) { return p_button == 0 && s_down && !s_wasDown; }
 		public static bool GetMouseButtonUp(int p_button) { return p_button == 0 && !s_down && s_wasDown; }
 	}
 
@@ -85,7 +75,6 @@ namespace UnityEngine
 		public static float deltaTime { get { return Player.Step; } }
 		public static float smoothDeltaTime { get { return Player.Step; } }
 		public static float time { get { return (float)Player.s_time; } }
-		public static int frameCount { get { return Player.s_frame; } }
 	}
 
 	public static class Screen
@@ -98,7 +87,6 @@ namespace UnityEngine
 	{
 		/// <summary>Loads the scene at the end of the current frame.</summary>
 		public static void LoadLevel(string p_name) { Player.s_pendingLevel = p_name; }
-		public static string loadedLevelName { get { return Player.CurrentScene; } }
 		public static void OpenURL(string p_url)
 		{
 			if (!Player.Quiet) Console.WriteLine("OpenURL: " + p_url);
@@ -145,13 +133,9 @@ namespace UnityEngine
 
 		public static string GetString(string p_key, string p_default = "") { return Get(p_key, 's') ?? p_default; }
 		public static int GetInt(string p_key, int p_default = 0) { string v = Get(p_key, 'i'); return v == null ? p_default : int.Parse(v, CultureInfo.InvariantCulture); }
-		public static float GetFloat(string p_key, float p_default = 0f) { string v = Get(p_key, 'f'); return v == null ? p_default : float.Parse(v, CultureInfo.InvariantCulture); }
 		public static void SetString(string p_key, string p_value) { Set(p_key, 's', p_value); }
 		public static void SetInt(string p_key, int p_value) { Set(p_key, 'i', p_value.ToString(CultureInfo.InvariantCulture)); }
-		public static void SetFloat(string p_key, float p_value) { Set(p_key, 'f', p_value.ToString("R", CultureInfo.InvariantCulture)); }
 		public static bool HasKey(string p_key) { return Data.ContainsKey(p_key); }
-		public static void DeleteKey(string p_key) { Data.Remove(p_key); Save(); }
-		public static void DeleteAll() { Data.Clear(); Save(); }
 		public static void Save()
 		{
 			string dir = Path.GetDirectoryName(Path.GetFullPath(Player.PrefsPath));
@@ -169,7 +153,6 @@ namespace UnityEngine
 	/// <summary>Reads Resources/&lt;name&gt;.&lt;any extension&gt; beside the running program as a TextAsset.</summary>
 	public static class Resources
 	{
-		public static Object Load(string p_name) { return Load(p_name, typeof(Object)); }
 		public static Object Load(string p_name, Type p_type)
 		{
 			if (!p_type.IsAssignableFrom(typeof(TextAsset))) return null;
@@ -184,13 +167,11 @@ namespace UnityEngine
 			t.m_name = Path.GetFileName(p_name);
 			return t;
 		}
-		public static T Load<T>(string p_name) where T : Object { return (T)Load(p_name, typeof(T)); }
 	}
 
 	public static class Debug
 	{
 		public static void Log(object p_message) { Print("", p_message); }
-		public static void LogWarning(object p_message) { Print("Warning: ", p_message); }
 		public static void LogError(object p_message) { Print("Error: ", p_message); }
 		static void Print(string p_prefix, object p_message) { if (!Player.Quiet) Console.WriteLine(p_prefix + p_message); }
 	}

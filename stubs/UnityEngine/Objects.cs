@@ -75,23 +75,6 @@ namespace UnityEngine
 			foreach (Component c in m_components) if (c is T) l.Add((T)c);
 			return l.ToArray();
 		}
-		public T GetComponentInChildren<T>() where T : Component
-		{
-			T[] all = GetComponentsInChildren<T>();
-			return all.Length > 0 ? all[0] : null;
-		}
-		public T[] GetComponentsInChildren<T>(bool p_includeInactive = false) where T : Component
-		{
-			List<T> l = new List<T>();
-			Collect(l, p_includeInactive);
-			return l.ToArray();
-		}
-		void Collect<T>(List<T> p_list, bool p_includeInactive) where T : Component
-		{
-			if (!p_includeInactive && !activeInHierarchy) return;
-			foreach (Component c in m_components) if (c is T) p_list.Add((T)c);
-			foreach (Transform child in transform.m_children) child.gameObject.Collect(p_list, p_includeInactive);
-		}
 
 		public Component AddComponent(Type p_type)
 		{
@@ -138,7 +121,6 @@ namespace UnityEngine
 
 		public Component GetComponent(Type p_type) { return m_gameObject.GetComponent(p_type); }
 		public T GetComponent<T>() where T : Component { return m_gameObject.GetComponent<T>(); }
-		public T GetComponentInChildren<T>() where T : Component { return m_gameObject.GetComponentInChildren<T>(); }
 	}
 
 	public class Behaviour : Component

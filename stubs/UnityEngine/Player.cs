@@ -130,7 +130,6 @@ namespace UnityEngine
 		public static void PressKey(KeyCode p_key) { Input.s_pendingKeys.Add(p_key); }
 		/// <summary>One finger for the next frame; then Began/Moved become Stationary and Ended/Canceled lift it.</summary>
 		public static void SetTouch(Vector2 p_position, TouchPhase p_phase) { Input.s_fedTouch = new Touch { position = p_position, phase = p_phase }; }
-		public static void ClearTouches() { Input.s_fedTouch = null; Input.s_touch = null; }
 		/// <summary>Pointer position and left button state from the next frame on (stays until changed).</summary>
 		public static void SetMouse(Vector3 p_position, bool p_down) { Input.mousePosition = p_position; Input.s_wantDown = p_down; }
 		/// <summary>Sends OnMouseDown to the object's active components now.</summary>

@@ -9,7 +9,7 @@ using System.Text;
 namespace UnityEngine
 {
 	/// <summary>GET, or POST when postData is given; http URLs go through the proxy in env http_proxy/HTTP_PROXY when set.</summary>
-	public class WWW : IDisposable
+	public class WWW
 	{
 		static Dictionary<string, HttpClient> s_clients = new Dictionary<string, HttpClient>();
 
@@ -19,7 +19,6 @@ namespace UnityEngine
 		public bool isDone;
 
 		public WWW(string p_url) : this(p_url, null, null) { }
-		public WWW(string p_url, byte[] p_postData) : this(p_url, p_postData, null) { }
 		public WWW(string p_url, byte[] p_postData, Dictionary<string, string> p_headers)
 		{
 			url = p_url;
@@ -62,7 +61,6 @@ namespace UnityEngine
 		}
 
 		public string text { get { return Encoding.UTF8.GetString(bytes); } }
-		public float progress { get { return 1f; } }
 		public Texture2D texture
 		{
 			get
@@ -72,6 +70,5 @@ namespace UnityEngine
 				return t;
 			}
 		}
-		public void Dispose() { }
 	}
 }
