@@ -10,9 +10,9 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Base of the tests: each starts with an empty scene, its own PlayerPrefs file and data folder,
-/// and the game's and stand-ins' static state as it was when the first test began; the scenes are
-/// those the host builds, and the game service answers through http_proxy.
+/// Base of the tests: each starts with an empty scene, its own PlayerPrefs file, game service file
+/// and data folder, and the game's and stand-ins' static state as it was when the first test began;
+/// the scenes are those the host builds, and the game service answers through http_proxy.
 /// </summary>
 public abstract class GameTest : IDisposable
 {
@@ -21,6 +21,7 @@ public abstract class GameTest : IDisposable
 
 	protected GameTest()
 	{
+		Environment.SetEnvironmentVariable("GAMESERVICE_PATH", Path.Combine(m_folder, "gameservice.json"));
 		if (s_snapshot == null)
 		{
 			Environment.SetEnvironmentVariable("http_proxy", GameService.Start());

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Text;
 using Facebook;
 using UnityEngine;
 using Xunit;
@@ -19,18 +18,12 @@ public class ServicesAndDebugTests : GameTest
 		Run(8);
 	}
 
-	/// <summary>A call to the game service, as FriendsServiceManagerScript makes them.</summary>
-	static string Service(string p_api, string p_body, string p_query = "")
-	{
-		return new WWW("http://game-service.example/berryhill/ws/index.php" + p_query, p_body == null ? null : Encoding.UTF8.GetBytes(p_body),
-			new Dictionary<string, string> { { "api", p_api } }).text;
-	}
-
-	/// <summary>A friend of the player with a score of 900 on level 1.</summary>
+	/// <summary>A friend of the player with a score of 900 on level 1, in the game service's file as a start reads it.</summary>
 	static void FriendAnn()
 	{
 		FB.PlayerFriends = "2000:Ann";
-		Service("setScore", "{\"score\":{\"user_id\":\"2000\",\"level\":1,\"value\":900}}");
+		File.WriteAllText(Environment.GetEnvironmentVariable("GAMESERVICE_PATH"), "{\"friends\":{},\"scores\":{\"1\":{\"2000\":900}}}");
+		GameService.Reset();
 	}
 
 	static void Offline(bool p_offline)
@@ -59,7 +52,8 @@ public class ServicesAndDebugTests : GameTest
 		Assert.Null(Find("Friend3"));
 		Assert.NotNull(Find("Friend1/Avatar").GetComponent<UITexture>().mainTexture);
 		Assert.Equal(l_bees + 20, UserData.Current.BeesCount);
-		Assert.Contains("\"1\":{\"2000\":900,\"1000\":400},\"6\":{\"1000\":700}", Service("getScores", null, "?user_id=1000"));
+		Assert.Equal("{\"friends\":{\"1000\":[\"2000\"]},\"scores\":{\"1\":{\"2000\":900,\"1000\":400},\"6\":{\"1000\":700}}}",
+			File.ReadAllText(Environment.GetEnvironmentVariable("GAMESERVICE_PATH")));
 		Assert.Empty(UserData.Current.ScoresToSync);
 
 		Press("LogoutButton", "FacebookLogoutClick");
