@@ -11,7 +11,7 @@ using UnityEngine;
 /// </summary>
 public static class Commands
 {
-	public const string Usage = "Commands: wait <seconds> | press <name or path> <Method> [int] | tap <name or path> | drag <fromY> <toY> | escape | load <scene> | screen | quit";
+	public const string Usage = "Commands: wait <seconds> | press <name or path> <Method> [int] | tap <name or path> | drag <fromY> <toY> | mouse <x> <y> down|up | escape | load <scene> | screen | quit";
 
 	public static string Run(string p_line)
 	{
@@ -31,6 +31,10 @@ public static class Commands
 					return Tap(l_words[1]);
 				case "drag":
 					return Drag(Number(l_words[1]), Number(l_words[2]));
+				case "mouse":
+					Player.SetMouse(new Vector3(Number(l_words[1]), Number(l_words[2]), 0), l_words[3] == "down");
+					Player.Frame();
+					return "mouse " + l_words[3] + " at " + l_words[1] + " " + l_words[2];
 				case "escape":
 					Player.PressKey(KeyCode.Escape);
 					Player.Frame();
@@ -162,6 +166,9 @@ public static class Commands
 		NodeScript l_node = p_object.GetComponent<NodeScript>();
 		if (l_node != null)
 			p_text.Append(" node ").Append(l_node.m_type).Append(l_node.IsEmpty ? " empty" : " blob " + l_node.CurrentBlobLinkedToNode.GetComponent<BlobScript>().m_level);
+		LevelEditorLinkScript l_link = p_object.GetComponent<LevelEditorLinkScript>();
+		if (l_link != null)
+			p_text.Append(" link ").Append(string.Join(" ", l_link.Nodes));
 		BlobScript l_blob = p_object.GetComponent<BlobScript>();
 		if (l_blob != null)
 			p_text.Append(" level ").Append(l_blob.m_level);

@@ -26,7 +26,10 @@ public static class Program
 		while (!Player.QuitRequested && (l_line = Console.ReadLine()) != null)
 		{
 			Console.WriteLine("> " + l_line);
+			string l_clipboard = Player.Clipboard;
 			string l_output = Commands.Run(l_line);
+			if (Player.Clipboard != l_clipboard)
+				l_output += "\nclipboard: " + Player.Clipboard;
 			if (l_output.Length > 0)
 				Console.WriteLine(l_output);
 		}

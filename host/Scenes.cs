@@ -260,17 +260,30 @@ public static partial class Scenes
 		l_manager.BuyBerryCoinsPanel = BerryCoinShop(l_ui).gameObject;
 	}
 
-	/// <summary>The level editor: a 5 x 7 grid of nodes, all off.</summary>
+	/// <summary>
+	/// The level editor: a 5 x 7 grid of nodes, all off, placed as the game's grid cells; the blob
+	/// and link prefabs; buttons for the tools (ToolClick 0 to 3) and the test play.
+	/// </summary>
 	public static void LevelEditor()
 	{
 		Cam("Main Camera", true, 420);
-		Add<LevelEditorScript>(Obj("LevelEditor", null));
+		LevelEditorScript l_editor = Add<LevelEditorScript>(Obj("LevelEditor", null));
+		GameObject l_prefabs = Prefabs();
+		l_editor.BlobPrefab = Picture("EditorBlob", l_prefabs, "Blob_1");
+		Add<LevelEditorBlobScript>(l_editor.BlobPrefab).BlobsSprites = Arts("Blob_1", "Blob_2", "Blob_3", "Blob_4");
+		l_editor.LinkPrefab = Picture("EditorLink", l_prefabs, "Link");
+		Add<LevelEditorLinkScript>(l_editor.LinkPrefab);
+		GameObject l_ui = UiRoot();
+		foreach (string l_button in new[] { "NodeToolButton", "TypeToolButton", "BlobToolButton", "LinkToolButton", "TestLevelButton" })
+			Button(l_button, l_ui);
+		l_editor.Nodes = new List<LevelEditorNodeScript>();
 		GameObject l_grid = Obj("Grid", null);
 		for (int i = 0; i < 35; i++)
 		{
 			GameObject l_object = Obj("EditorNode" + i, l_grid, -200 + 100 * (i / 7), -300 + 100 * (i % 7));
 			SpriteRenderer l_renderer = Add<SpriteRenderer>(l_object);
 			LevelEditorNodeScript l_node = Add<LevelEditorNodeScript>(l_object);
+			l_editor.Nodes.Add(l_node);
 			l_node.NodesSprites = Arts("NodeOff", "Node", "Teleport", "VIP", "Target");
 			l_node.NodeOnColor = Color.white;
 			l_node.NodeOffColor = new Color(0.5f, 0.5f, 0.5f, 0.5f);

@@ -1488,6 +1488,7 @@ public class GameManagerScript : MonoBehaviour
 
 	public void BackToEditor()
 	{
+		Application.LoadLevel("LevelEditor");
 	}
 
 	public void CopyDebugToClipboard()

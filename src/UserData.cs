@@ -21,7 +21,7 @@ public class UserData
 	public int BeesCount { get; private set; }
 	public int CoinCount;
 	public int CurrentWorld { get; private set; }
-	public int LastUnlockedLevel { get; private set; }
+	public int LastUnlockedLevel { get; set; }
 	public bool IsMusicOn { get; private set; }
 	public bool IsSoundEffectOn { get; private set; }
 	public bool IsBombTutorialDone;

@@ -85,19 +85,4 @@ public class MapTests : GameTest
 		LoadMap();
 		Assert.Equal(l_target, Camera.main.transform.position.y);
 	}
-
-	[Fact]
-	public void EditorClickTurnsANodeOnAndASecondClearsIt()
-	{
-		Load("LevelEditor");
-		LevelEditorNodeScript l_node = Find("EditorNode3").GetComponent<LevelEditorNodeScript>();
-
-		Tap("EditorNode3");
-		Assert.True(l_node.IsActive);
-		Assert.Equal(NodeData.NODE_TYPE.NORMAL, l_node.CurrentType);
-
-		Tap("EditorNode3");
-		Assert.False(l_node.IsActive);
-		Assert.Equal(NodeData.NODE_TYPE.DEFAULT, l_node.CurrentType);
-	}
 }

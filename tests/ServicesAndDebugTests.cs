@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text;
 using Facebook;
 using UnityEngine;
@@ -236,5 +237,50 @@ public class ServicesAndDebugTests : GameTest
 		Camera l_camera = Find("ViewportCamera").GetComponent<Camera>();
 		// Corners 6 x 10 units apart under a camera showing 20 units over 640 x 960 pixels.
 		Assert.Equal(new[] { 0.45f, 0.5f, 0.5f }, new[] { l_camera.rect.width, l_camera.rect.height, l_camera.orthographicSize });
+	}
+
+	[Fact]
+	public void EditedLevelIsTestedWonCopiedAndBackInTheEditor()
+	{
+		Load("LevelEditor");
+		foreach (int l_cell in new[] { 10, 17, 24, 3 })
+			Tap("EditorNode" + l_cell);
+		Press("BlobToolButton", "ToolClick", 2);
+		Tap("EditorNode10");
+		Tap("EditorNode17");
+		Press("LinkToolButton", "ToolClick", 3);
+		// Node 0 is off; 17-24 is removed from its other end and linked again from 24; 24-3 goes
+		// with node 3.
+		foreach (int l_cell in new[] { 10, 0, 17, 17, 24, 24, 17, 24, 17, 24, 3 })
+			Tap("EditorNode" + l_cell);
+		Press("NodeToolButton", "ToolClick", 0);
+		Tap("EditorNode3");
+
+		Press("TestLevelButton", "TestLevelClick");
+		Run(6);
+		Assert.Null(Find("TutorialPanel"));
+		Tap("Node0");
+		Run(8);
+		Assert.NotNull(Find("LevelVictoryPanel"));
+		Press("GameManager", "CopyDebugToClipboard");
+		Assert.Equal("10;1;1;0#17;1;1;0#24;0;1;0+10;17;0;0|24;17;0;0", Player.Clipboard);
+
+		Press("GameManager", "BackToEditor");
+		Assert.Equal(new[] { "EditorNode10 <Node>", "EditorBlob(Clone) <Blob_1>", "EditorNode17 <Node>", "EditorBlob(Clone) <Blob_1>", "EditorNode24 <Node>",
+			"EditorLink(Clone) <Link> link 10 17", "EditorLink(Clone) <Link> link 24 17" },
+			ScreenText.Split('\n').Select(l => l.Trim()).Where(l => l.StartsWith("Editor") && !l.EndsWith("<NodeOff>")));
+	}
+
+	[Fact]
+	public void LevelsToggleOpensEveryLevelThenPutsTheLastUnlockedBack()
+	{
+		UserData.Current.SetScore(0, 1000);
+		Load("SplashScreen");
+		Player.Frame();
+
+		Press("DebugLevelsButton", "ToggleLevelsUnlock");
+		Assert.Equal("30 29", Find("DebugLevelsButton").GetComponent<UILabel>().text + " " + UserData.Current.LastUnlockedLevel);
+		Press("DebugLevelsButton", "ToggleLevelsUnlock");
+		Assert.Equal("2 1", Find("DebugLevelsButton").GetComponent<UILabel>().text + " " + UserData.Current.LastUnlockedLevel);
 	}
 }
