@@ -16,20 +16,20 @@ using Xunit;
 /// </summary>
 public abstract class GameTest : IDisposable
 {
-	static Dictionary<FieldInfo, object> s_snapshot;
+	static Dictionary<FieldInfo, object> m_snapshot;
 	readonly string m_folder = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 
 	protected GameTest()
 	{
 		Environment.SetEnvironmentVariable("GAMESERVICE_PATH", Path.Combine(m_folder, "gameservice.json"));
-		if (s_snapshot == null)
+		if (m_snapshot == null)
 		{
 			Environment.SetEnvironmentVariable("http_proxy", GameService.Start());
-			s_snapshot = new Dictionary<FieldInfo, object>();
+			m_snapshot = new Dictionary<FieldInfo, object>();
 			foreach (FieldInfo l_field in StaticFields())
-				s_snapshot[l_field] = Copy(l_field.GetValue(null));
+				m_snapshot[l_field] = Copy(l_field.GetValue(null));
 		}
-		foreach (KeyValuePair<FieldInfo, object> l_entry in s_snapshot)
+		foreach (KeyValuePair<FieldInfo, object> l_entry in m_snapshot)
 			Restore(l_entry.Key, l_entry.Value);
 		Unibiller.Reset();
 		GoogleMobileAd.Reset();

@@ -7,25 +7,25 @@ public static class Localization
 {
 	/// <summary>The current language; one the file lacks reads the first language column.</summary>
 	public static string language = "English";
-	static List<string> s_languages;
-	static Dictionary<string, List<string>> s_texts;
+	static List<string> m_languages;
+	static Dictionary<string, List<string>> m_texts;
 
 	/// <summary>The key's text in the current language, the key itself when missing.</summary>
 	public static string Get(string p_key)
 	{
-		if (s_texts == null)
+		if (m_texts == null)
 			Load();
 		List<string> l_row;
-		if (!s_texts.TryGetValue(p_key, out l_row))
+		if (!m_texts.TryGetValue(p_key, out l_row))
 			return p_key;
-		int l_column = Mathf.Max(1, s_languages.IndexOf(language));
+		int l_column = Mathf.Max(1, m_languages.IndexOf(language));
 		return l_column < l_row.Count ? l_row[l_column] : p_key;
 	}
 
 	static void Load()
 	{
-		s_texts = new Dictionary<string, List<string>>();
-		s_languages = new List<string>();
+		m_texts = new Dictionary<string, List<string>>();
+		m_languages = new List<string>();
 		TextAsset l_asset = (TextAsset)Resources.Load("Localization", typeof(TextAsset));
 		if (l_asset == null)
 			return;
@@ -34,10 +34,10 @@ public static class Localization
 			if (l_line.Length == 0)
 				continue;
 			List<string> l_fields = Split(l_line);
-			if (s_languages.Count == 0)
-				s_languages = l_fields;
+			if (m_languages.Count == 0)
+				m_languages = l_fields;
 			else
-				s_texts[l_fields[0]] = l_fields;
+				m_texts[l_fields[0]] = l_fields;
 		}
 	}
 

@@ -23,8 +23,8 @@ public static class Unibiller
 	public static bool Initialised;
 	/// <summary>For tests: when set, Initialise never answers.</summary>
 	public static bool Silent;
-	static bool s_approveNext;
-	static Dictionary<string, int> s_counts = new Dictionary<string, int>();
+	static bool m_approveNext;
+	static Dictionary<string, int> m_counts = new Dictionary<string, int>();
 
 	public static PurchasableItem[] AllConsumablePurchasableItems
 	{
@@ -55,8 +55,8 @@ public static class Unibiller
 	public static void initiatePurchase(PurchasableItem p_item, string p_payload)
 	{
 		Debug.Log("Unibill: purchase of " + p_item.Id + " started");
-		bool l_approved = s_approveNext;
-		s_approveNext = false;
+		bool l_approved = m_approveNext;
+		m_approveNext = false;
 		Player.Schedule(ANSWER_DELAY, delegate
 		{
 			if (l_approved)
@@ -78,22 +78,22 @@ public static class Unibiller
 	public static int GetPurchaseCount(PurchasableItem p_item)
 	{
 		int l_count;
-		s_counts.TryGetValue(p_item.Id, out l_count);
+		m_counts.TryGetValue(p_item.Id, out l_count);
 		return l_count;
 	}
 
 	/// <summary>For tests: the next initiatePurchase completes.</summary>
 	public static void ApproveNextPurchase()
 	{
-		s_approveNext = true;
+		m_approveNext = true;
 	}
 
 	/// <summary>For tests: counts one purchase of the item with that Id.</summary>
 	public static void RecordPurchase(string p_id)
 	{
 		int l_count;
-		s_counts.TryGetValue(p_id, out l_count);
-		s_counts[p_id] = l_count + 1;
+		m_counts.TryGetValue(p_id, out l_count);
+		m_counts[p_id] = l_count + 1;
 	}
 
 	/// <summary>For tests: no handlers, no purchases, not initialised, not silent.</summary>
@@ -105,8 +105,8 @@ public static class Unibiller
 		onPurchaseCancelled = null;
 		Initialised = false;
 		Silent = false;
-		s_approveNext = false;
-		s_counts.Clear();
+		m_approveNext = false;
+		m_counts.Clear();
 	}
 }
 

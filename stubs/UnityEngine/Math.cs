@@ -126,10 +126,10 @@ namespace UnityEngine
 	public static class Random
 	{
 		internal const int SEED = 12345;
-		internal static System.Random s_random = new System.Random(SEED);
+		internal static System.Random m_random = new System.Random(SEED);
 		/// <summary>Max exclusive.</summary>
-		public static int Range(int p_min, int p_max) { return p_max <= p_min ? p_min : s_random.Next(p_min, p_max); }
+		public static int Range(int p_min, int p_max) { return p_max <= p_min ? p_min : m_random.Next(p_min, p_max); }
 		/// <summary>Max inclusive.</summary>
-		public static float Range(float p_min, float p_max) { return p_min + (p_max - p_min) * (float)s_random.NextDouble(); }
+		public static float Range(float p_min, float p_max) { return p_min + (p_max - p_min) * (float)m_random.NextDouble(); }
 	}
 }

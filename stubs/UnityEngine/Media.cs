@@ -81,7 +81,7 @@ namespace UnityEngine
 		{
 			get
 			{
-				foreach (GameObject g in Player.s_all)
+				foreach (GameObject g in Player.m_all)
 				{
 					if (g.tag != "MainCamera" || !g.activeInHierarchy) continue;
 					Camera c = g.GetComponent<Camera>();

@@ -22,59 +22,59 @@ namespace UnityEngine
 	/// <summary>Fed by Player.PressKey/SetTouch/SetMouse for the next frame.</summary>
 	public static class Input
 	{
-		internal static HashSet<KeyCode> s_pendingKeys = new HashSet<KeyCode>(), s_keys = new HashSet<KeyCode>();
-		internal static Touch? s_fedTouch, s_touch;
-		internal static bool s_wantDown, s_down, s_wasDown;
+		internal static HashSet<KeyCode> m_pendingKeys = new HashSet<KeyCode>(), m_keys = new HashSet<KeyCode>();
+		internal static Touch? m_fedTouch, m_touch;
+		internal static bool m_wantDown, m_down, m_wasDown;
 		public static Vector3 mousePosition;
 
 		internal static void BeginFrame()
 		{
-			s_keys = s_pendingKeys;
-			s_pendingKeys = new HashSet<KeyCode>();
-			s_wasDown = s_down;
-			s_down = s_wantDown;
-			if (s_fedTouch.HasValue)
+			m_keys = m_pendingKeys;
+			m_pendingKeys = new HashSet<KeyCode>();
+			m_wasDown = m_down;
+			m_down = m_wantDown;
+			if (m_fedTouch.HasValue)
 			{
-				Touch t = s_fedTouch.Value;
-				s_touch = t;
-				s_fedTouch = null;
+				Touch t = m_fedTouch.Value;
+				m_touch = t;
+				m_fedTouch = null;
 			}
 		}
 
 		internal static void EndFrame()
 		{
-			s_keys.Clear();
-			if (!s_touch.HasValue) return;
-			Touch t = s_touch.Value;
-			if (t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled) s_touch = null;
+			m_keys.Clear();
+			if (!m_touch.HasValue) return;
+			Touch t = m_touch.Value;
+			if (t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled) m_touch = null;
 			else
 			{
 				t.phase = TouchPhase.Stationary;
-				s_touch = t;
+				m_touch = t;
 			}
 		}
 
 		internal static void Reset()
 		{
-			s_pendingKeys.Clear();
-			s_keys.Clear();
-			s_fedTouch = s_touch = null;
-			s_wantDown = s_down = s_wasDown = false;
+			m_pendingKeys.Clear();
+			m_keys.Clear();
+			m_fedTouch = m_touch = null;
+			m_wantDown = m_down = m_wasDown = false;
 			mousePosition = Vector3.zero;
 		}
 
-		public static int touchCount { get { return s_touch.HasValue ? 1 : 0; } }
-		public static Touch GetTouch(int p_index) { return s_touch.Value; }
-		public static bool GetKeyDown(KeyCode p_key) { return s_keys.Contains(p_key); }
-		public static bool GetMouseButton(int p_button) { return p_button == 0 && s_down; }
-		public static bool GetMouseButtonUp(int p_button) { return p_button == 0 && !s_down && s_wasDown; }
+		public static int touchCount { get { return m_touch.HasValue ? 1 : 0; } }
+		public static Touch GetTouch(int p_index) { return m_touch.Value; }
+		public static bool GetKeyDown(KeyCode p_key) { return m_keys.Contains(p_key); }
+		public static bool GetMouseButton(int p_button) { return p_button == 0 && m_down; }
+		public static bool GetMouseButtonUp(int p_button) { return p_button == 0 && !m_down && m_wasDown; }
 	}
 
 	public static class Time
 	{
 		public static float deltaTime { get { return Player.Step; } }
 		public static float smoothDeltaTime { get { return Player.Step; } }
-		public static float time { get { return (float)Player.s_time; } }
+		public static float time { get { return (float)Player.m_time; } }
 	}
 
 	public static class Screen
@@ -86,7 +86,7 @@ namespace UnityEngine
 	public static class Application
 	{
 		/// <summary>Loads the scene at the end of the current frame.</summary>
-		public static void LoadLevel(string p_name) { Player.s_pendingLevel = p_name; }
+		public static void LoadLevel(string p_name) { Player.m_pendingLevel = p_name; }
 		public static void OpenURL(string p_url)
 		{
 			if (!Player.Quiet) Console.WriteLine("OpenURL: " + p_url);
@@ -108,15 +108,15 @@ namespace UnityEngine
 	/// <summary>Keys kept in a JSON file at Player.PrefsPath, written on every change.</summary>
 	public static class PlayerPrefs
 	{
-		internal static Dictionary<string, string> s_data;
+		internal static Dictionary<string, string> m_data;
 
 		static Dictionary<string, string> Data
 		{
 			get
 			{
-				if (s_data == null)
-					s_data = File.Exists(Player.PrefsPath) ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(Player.PrefsPath)) : new Dictionary<string, string>();
-				return s_data;
+				if (m_data == null)
+					m_data = File.Exists(Player.PrefsPath) ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(Player.PrefsPath)) : new Dictionary<string, string>();
+				return m_data;
 			}
 		}
 
@@ -193,7 +193,7 @@ namespace UnityEngine
 
 	public struct LayerMask
 	{
-		static readonly string[] s_names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "NGUI" };
-		public static int NameToLayer(string p_name) { return p_name == "" ? -1 : Array.IndexOf(s_names, p_name); }
+		static readonly string[] m_names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "NGUI" };
+		public static int NameToLayer(string p_name) { return p_name == "" ? -1 : Array.IndexOf(m_names, p_name); }
 	}
 }

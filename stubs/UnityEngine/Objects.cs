@@ -26,7 +26,7 @@ namespace UnityEngine
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
 		/// <summary>Destroyed at the end of the frame.</summary>
-		public static void Destroy(Object p_obj) { if ((object)p_obj != null) Player.s_toDestroy.Add(p_obj); }
+		public static void Destroy(Object p_obj) { if ((object)p_obj != null) Player.m_toDestroy.Add(p_obj); }
 		public static Object Instantiate(Object p_original) { return Player.Clone(p_original, null, null); }
 		public static Object Instantiate(Object p_original, Vector3 p_position, Quaternion p_rotation) { return Player.Clone(p_original, p_position, p_rotation); }
 		internal Object ShallowCopy() { return (Object)MemberwiseClone(); }
@@ -46,7 +46,7 @@ namespace UnityEngine
 			Transform t = new Transform();
 			t.m_gameObject = this;
 			m_components.Add(t);
-			Player.s_all.Add(this);
+			Player.m_all.Add(this);
 		}
 
 		public Transform transform { get { return (Transform)m_components[0]; } }
@@ -92,7 +92,7 @@ namespace UnityEngine
 		public static GameObject Find(string p_name)
 		{
 			string[] parts = p_name.Trim('/').Split('/');
-			foreach (GameObject g in Player.s_all.ToArray())
+			foreach (GameObject g in Player.m_all.ToArray())
 			{
 				if (g.m_name != parts[0] || !g.activeInHierarchy) continue;
 				Transform t = parts.Length == 1 ? g.transform : g.transform.Find(string.Join("/", parts, 1, parts.Length - 1));
@@ -102,7 +102,7 @@ namespace UnityEngine
 		}
 		public static GameObject[] FindGameObjectsWithTag(string p_tag)
 		{
-			return Player.s_all.FindAll(g => g.tag == p_tag && g.activeInHierarchy).ToArray();
+			return Player.m_all.FindAll(g => g.tag == p_tag && g.activeInHierarchy).ToArray();
 		}
 	}
 
@@ -145,7 +145,7 @@ namespace UnityEngine
 			c.m_routine = p_routine;
 			m_routines.RemoveAll(r => r.m_done);
 			m_routines.Add(c);
-			Player.s_coroutines.Add(c);
+			Player.m_coroutines.Add(c);
 			c.Advance();
 			return c;
 		}
@@ -169,20 +169,20 @@ namespace UnityEngine
 
 		internal bool Ready()
 		{
-			if (m_wait is WaitForSeconds) return Player.s_time >= m_until - 1e-6;
+			if (m_wait is WaitForSeconds) return Player.m_time >= m_until - 1e-6;
 			return m_wait is WWW ? ((WWW)m_wait).isDone : !(m_wait is Coroutine) || ((Coroutine)m_wait).m_done;
 		}
 
 		internal void Advance()
 		{
-			m_frame = Player.s_frame;
+			m_frame = Player.m_frame;
 			if (!m_routine.MoveNext())
 			{
 				m_done = true;
 				return;
 			}
 			m_wait = m_routine.Current;
-			if (m_wait is WaitForSeconds) m_until = Player.s_time + ((WaitForSeconds)m_wait).m_seconds;
+			if (m_wait is WaitForSeconds) m_until = Player.m_time + ((WaitForSeconds)m_wait).m_seconds;
 			else if (m_wait is IEnumerator) m_wait = m_owner.StartCoroutine((IEnumerator)m_wait);
 		}
 	}

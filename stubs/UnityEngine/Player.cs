@@ -19,42 +19,42 @@ namespace UnityEngine
 		public static string Clipboard;
 		public static string CurrentScene { get; private set; }
 
-		internal static List<GameObject> s_all = new List<GameObject>();
-		internal static List<Object> s_toDestroy = new List<Object>();
-		internal static List<Coroutine> s_coroutines = new List<Coroutine>();
-		internal static double s_time;
-		internal static int s_frame;
-		internal static string s_pendingLevel;
-		static bool s_building;
-		static Dictionary<string, KeyValuePair<string, Action>> s_scenes = new Dictionary<string, KeyValuePair<string, Action>>(StringComparer.OrdinalIgnoreCase);
-		static List<KeyValuePair<double, Action>> s_scheduled = new List<KeyValuePair<double, Action>>();
-		static Dictionary<KeyValuePair<Type, string>, MethodInfo> s_methods = new Dictionary<KeyValuePair<Type, string>, MethodInfo>();
-		static string s_prefsPath;
+		internal static List<GameObject> m_all = new List<GameObject>();
+		internal static List<Object> m_toDestroy = new List<Object>();
+		internal static List<Coroutine> m_coroutines = new List<Coroutine>();
+		internal static double m_time;
+		internal static int m_frame;
+		internal static string m_pendingLevel;
+		static bool m_building;
+		static Dictionary<string, KeyValuePair<string, Action>> m_scenes = new Dictionary<string, KeyValuePair<string, Action>>(StringComparer.OrdinalIgnoreCase);
+		static List<KeyValuePair<double, Action>> m_scheduled = new List<KeyValuePair<double, Action>>();
+		static Dictionary<KeyValuePair<Type, string>, MethodInfo> m_methods = new Dictionary<KeyValuePair<Type, string>, MethodInfo>();
+		static string m_prefsPath;
 
 		/// <summary>PlayerPrefs file; default: env PLAYERPREFS_PATH, else ~/.playerprefs.json. Setting it reloads the keys.</summary>
 		public static string PrefsPath
 		{
-			get { return s_prefsPath ?? (s_prefsPath = Environment.GetEnvironmentVariable("PLAYERPREFS_PATH") ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".playerprefs.json")); }
-			set { s_prefsPath = value; PlayerPrefs.s_data = null; }
+			get { return m_prefsPath ?? (m_prefsPath = Environment.GetEnvironmentVariable("PLAYERPREFS_PATH") ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".playerprefs.json")); }
+			set { m_prefsPath = value; PlayerPrefs.m_data = null; }
 		}
 
-		public static void RegisterScene(string p_name, Action p_builder) { s_scenes[p_name] = new KeyValuePair<string, Action>(p_name, p_builder); }
+		public static void RegisterScene(string p_name, Action p_builder) { m_scenes[p_name] = new KeyValuePair<string, Action>(p_name, p_builder); }
 
 		/// <summary>Destroys every object and runs the scene's builder; Awake/OnEnable follow once it returns.</summary>
 		public static void LoadScene(string p_name)
 		{
 			KeyValuePair<string, Action> scene;
-			if (!s_scenes.TryGetValue(p_name, out scene))
+			if (!m_scenes.TryGetValue(p_name, out scene))
 			{
 				Debug.LogError("Scene '" + p_name + "' couldn't be loaded: not registered");
 				return;
 			}
 			ClearScene();
 			CurrentScene = scene.Key;
-			s_building = true;
+			m_building = true;
 			try { scene.Value(); }
-			finally { s_building = false; }
-			foreach (GameObject g in s_all.ToArray()) SyncObject(g);
+			finally { m_building = false; }
+			foreach (GameObject g in m_all.ToArray()) SyncObject(g);
 		}
 
 		/// <summary>All live objects, roots first, depth-first.</summary>
@@ -63,7 +63,7 @@ namespace UnityEngine
 			get
 			{
 				List<GameObject> l = new List<GameObject>();
-				foreach (GameObject g in s_all) if (g.transform.m_parent == null) AddTree(g, l);
+				foreach (GameObject g in m_all) if (g.transform.m_parent == null) AddTree(g, l);
 				return l;
 			}
 		}
@@ -76,17 +76,17 @@ namespace UnityEngine
 		/// <summary>Plays one frame: scheduled actions, Start, Update, coroutines, LateUpdate, Destroy, then a pending LoadLevel.</summary>
 		public static void Frame()
 		{
-			s_frame++;
-			s_time += Step;
+			m_frame++;
+			m_time += Step;
 			Input.BeginFrame();
-			foreach (KeyValuePair<double, Action> s in s_scheduled.ToArray())
+			foreach (KeyValuePair<double, Action> s in m_scheduled.ToArray())
 			{
-				if (s.Key > s_time + 1e-6) continue;
-				s_scheduled.Remove(s);
+				if (s.Key > m_time + 1e-6) continue;
+				m_scheduled.Remove(s);
 				s.Value();
 			}
 			List<Component> comps = new List<Component>();
-			foreach (GameObject g in s_all) comps.AddRange(g.m_components);
+			foreach (GameObject g in m_all) comps.AddRange(g.m_components);
 			foreach (Component c in comps)
 			{
 				if (!c.m_live || c.m_destroyed || c.m_started) continue;
@@ -94,25 +94,25 @@ namespace UnityEngine
 				Send(c, "Start");
 			}
 			foreach (Component c in comps) if (c.m_live && c.m_started && !c.m_destroyed) Send(c, "Update");
-			foreach (Coroutine co in s_coroutines.ToArray())
+			foreach (Coroutine co in m_coroutines.ToArray())
 			{
 				if (co.m_done) continue;
 				if (co.m_owner.m_destroyed || !co.m_owner.gameObject.activeInHierarchy) co.m_done = true;
-				else if (co.m_frame != s_frame && co.Ready()) co.Advance();
+				else if (co.m_frame != m_frame && co.Ready()) co.Advance();
 			}
-			s_coroutines.RemoveAll(co => co.m_done);
+			m_coroutines.RemoveAll(co => co.m_done);
 			foreach (Component c in comps) if (c.m_live && c.m_started && !c.m_destroyed) Send(c, "LateUpdate");
-			while (s_toDestroy.Count > 0)
+			while (m_toDestroy.Count > 0)
 			{
-				Object[] list = s_toDestroy.ToArray();
-				s_toDestroy.Clear();
+				Object[] list = m_toDestroy.ToArray();
+				m_toDestroy.Clear();
 				foreach (Object o in list) DestroyNow(o);
 			}
 			Input.EndFrame();
-			if (s_pendingLevel != null)
+			if (m_pendingLevel != null)
 			{
-				string level = s_pendingLevel;
-				s_pendingLevel = null;
+				string level = m_pendingLevel;
+				m_pendingLevel = null;
 				LoadScene(level);
 			}
 		}
@@ -120,18 +120,18 @@ namespace UnityEngine
 		/// <summary>Plays frames for that much game time.</summary>
 		public static void Run(float p_seconds)
 		{
-			double end = s_time + p_seconds - 1e-6;
-			while (s_time < end) Frame();
+			double end = m_time + p_seconds - 1e-6;
+			while (m_time < end) Frame();
 		}
 
 		/// <summary>Runs an action at the start of the first frame at least that much game time from now.</summary>
-		public static void Schedule(float p_delay, Action p_action) { s_scheduled.Add(new KeyValuePair<double, Action>(s_time + p_delay, p_action)); }
+		public static void Schedule(float p_delay, Action p_action) { m_scheduled.Add(new KeyValuePair<double, Action>(m_time + p_delay, p_action)); }
 
-		public static void PressKey(KeyCode p_key) { Input.s_pendingKeys.Add(p_key); }
+		public static void PressKey(KeyCode p_key) { Input.m_pendingKeys.Add(p_key); }
 		/// <summary>One finger for the next frame; then Began/Moved become Stationary and Ended/Canceled lift it.</summary>
-		public static void SetTouch(Vector2 p_position, TouchPhase p_phase) { Input.s_fedTouch = new Touch { position = p_position, phase = p_phase }; }
+		public static void SetTouch(Vector2 p_position, TouchPhase p_phase) { Input.m_fedTouch = new Touch { position = p_position, phase = p_phase }; }
 		/// <summary>Pointer position and left button state from the next frame on (stays until changed).</summary>
-		public static void SetMouse(Vector3 p_position, bool p_down) { Input.mousePosition = p_position; Input.s_wantDown = p_down; }
+		public static void SetMouse(Vector3 p_position, bool p_down) { Input.mousePosition = p_position; Input.m_wantDown = p_down; }
 		/// <summary>Sends OnMouseDown to the object's active components now.</summary>
 		public static void Tap(GameObject p_object)
 		{
@@ -143,12 +143,12 @@ namespace UnityEngine
 		{
 			ClearScene();
 			CurrentScene = null;
-			s_time = 0;
-			s_frame = 0;
-			s_pendingLevel = null;
-			s_scheduled.Clear();
+			m_time = 0;
+			m_frame = 0;
+			m_pendingLevel = null;
+			m_scheduled.Clear();
 			Input.Reset();
-			Random.s_random = new System.Random(Random.SEED);
+			Random.m_random = new System.Random(Random.SEED);
 			OpenedUrls.Clear();
 			QuitRequested = false;
 			Clipboard = null;
@@ -158,10 +158,10 @@ namespace UnityEngine
 
 		static void ClearScene()
 		{
-			foreach (GameObject g in s_all.ToArray()) if (g.transform.m_parent == null) DestroyNow(g);
-			s_all.Clear();
-			s_toDestroy.Clear();
-			s_coroutines.Clear();
+			foreach (GameObject g in m_all.ToArray()) if (g.transform.m_parent == null) DestroyNow(g);
+			m_all.Clear();
+			m_toDestroy.Clear();
+			m_coroutines.Clear();
 		}
 
 		internal static void DestroyNow(Object p_obj)
@@ -174,7 +174,7 @@ namespace UnityEngine
 				foreach (Component c in g.m_components.ToArray()) Kill(c);
 				g.m_destroyed = true;
 				if (g.transform.m_parent != null) g.transform.m_parent.m_children.Remove(g.transform);
-				s_all.Remove(g);
+				m_all.Remove(g);
 			}
 			else if (p_obj is Component)
 			{
@@ -198,7 +198,7 @@ namespace UnityEngine
 		/// <summary>Brings a component's Awake/OnEnable/OnDisable state in line with its object and `enabled`.</summary>
 		internal static void Sync(Component p_c)
 		{
-			if (s_building || p_c.m_destroyed) return;
+			if (m_building || p_c.m_destroyed) return;
 			bool active = p_c.m_gameObject.activeInHierarchy;
 			if (active && !p_c.m_awoken)
 			{
@@ -220,7 +220,7 @@ namespace UnityEngine
 
 		internal static void SyncTree(GameObject p_g)
 		{
-			if (s_building) return;
+			if (m_building) return;
 			SyncObject(p_g);
 			foreach (Transform t in p_g.transform.m_children.ToArray()) SyncTree(t.gameObject);
 		}
@@ -230,11 +230,11 @@ namespace UnityEngine
 		{
 			KeyValuePair<Type, string> key = new KeyValuePair<Type, string>(p_c.GetType(), p_method);
 			MethodInfo m;
-			if (!s_methods.TryGetValue(key, out m))
+			if (!m_methods.TryGetValue(key, out m))
 			{
 				for (Type t = p_c.GetType(); m == null && t != typeof(Component); t = t.BaseType)
 					m = t.GetMethod(p_method, BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
-				s_methods[key] = m;
+				m_methods[key] = m;
 			}
 			if (m == null) return;
 			object r = m.Invoke(p_c, BindingFlags.DoNotWrapExceptions, null, null, null);

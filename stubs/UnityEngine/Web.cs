@@ -11,7 +11,7 @@ namespace UnityEngine
 	/// <summary>GET, or POST when postData is given; http URLs go through the proxy in env http_proxy/HTTP_PROXY when set.</summary>
 	public class WWW
 	{
-		static Dictionary<string, HttpClient> s_clients = new Dictionary<string, HttpClient>();
+		static Dictionary<string, HttpClient> m_clients = new Dictionary<string, HttpClient>();
 
 		public string url;
 		public string error;
@@ -50,12 +50,12 @@ namespace UnityEngine
 		{
 			string proxy = p_uri.Scheme == "http" ? Environment.GetEnvironmentVariable("http_proxy") ?? Environment.GetEnvironmentVariable("HTTP_PROXY") ?? "" : "";
 			HttpClient client;
-			if (!s_clients.TryGetValue(proxy, out client))
+			if (!m_clients.TryGetValue(proxy, out client))
 			{
 				HttpClientHandler handler = new HttpClientHandler { UseProxy = proxy != "" };
 				if (proxy != "") handler.Proxy = new WebProxy(proxy);
 				client = new HttpClient(handler) { Timeout = TimeSpan.FromSeconds(10) };
-				s_clients[proxy] = client;
+				m_clients[proxy] = client;
 			}
 			return client;
 		}
