@@ -88,8 +88,9 @@ public class BlobScript : MonoBehaviour
 
 	/// <summary>
 	/// Sends the blob to p_target, whose child it becomes at once; it belongs to that node when the
-	/// node is empty. A player's blob keeps the player flags false until it lands, a bonus's blob
-	/// the action flag. A pulled blob (magnet) just stops there and waits for the node.
+	/// node is empty or its blob is exploding. A player's blob keeps the player flags false until it
+	/// lands, a bonus's blob the action flag. A pulled blob (magnet) just stops there and waits for
+	/// the node.
 	/// </summary>
 	public void Travel(NodeScript p_target, bool p_byPlayer, bool p_canTeleport, bool p_pulled)
 	{
@@ -111,7 +112,7 @@ public class BlobScript : MonoBehaviour
 		transform.parent = p_target.transform;
 		transform.position = position;
 		m_node = p_target;
-		if(m_node.m_blob == null)
+		if(m_node.m_blob == null || m_node.m_blob.Exploded)
 		{
 			m_node.m_blob = this;
 		}
@@ -134,9 +135,9 @@ public class BlobScript : MonoBehaviour
 			}
 			Destroy(gameObject);
 		}
-		else if(m_node.m_blob == null || m_node.m_blob == this || m_node.m_blob.IsTravelling)
+		else if(m_node.m_blob == null || m_node.m_blob == this || m_node.m_blob.IsTravelling || m_node.m_blob.Exploded)
 		{
-			// The first blob to arrive settles; one still on its way will hit it.
+			// The first blob to arrive settles, also over an exploding one; one on its way will hit it.
 			m_node.m_blob = this;
 			PlayerActionHaveBeenProcessed = true;
 			PlayerMoveHaveBeenProcessed = true;
@@ -165,7 +166,8 @@ public class BlobScript : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Explodes without scoring: the caller calls HandleBlobScore. The node no longer holds it.
+	/// Explodes without scoring: the caller calls HandleBlobScore. The blob stays on its node until
+	/// it is destroyed (a destroyed blob reads as null).
 	/// </summary>
 	public void Explode(bool p_byPlayer)
 	{
@@ -179,7 +181,6 @@ public class BlobScript : MonoBehaviour
 		{
 			ActionHaveBeenProcessed = false;
 		}
-		Release();
 		GameManagerScript.Instance.BlobExploded();
 		GameManagerScript.Instance.ExplodedCount++;
 	}

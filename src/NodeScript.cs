@@ -3,8 +3,8 @@ using System.Collections.Generic;
 
 /// <summary>
 /// A board node. Its visuals all sit under its "SubNode" child; every other child is a blob.
-/// m_blob is the blob that belongs to the node: settled, or on its way to the node while it was
-/// empty.
+/// m_blob is the blob that belongs to the node: settled (also while it explodes), or on its way to
+/// the node while it was empty.
 /// </summary>
 public class NodeScript : MonoBehaviour 
 {
@@ -59,11 +59,12 @@ public class NodeScript : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Puts a blob of p_level on an empty node, or raises the node's blob one level.
+	/// Puts a blob of p_level on an empty node or over an exploding blob, or raises the node's blob
+	/// one level.
 	/// </summary>
 	public GameObject SpawnBlob(int p_level, bool p_animate)
 	{
-		if(m_blob == null)
+		if(m_blob == null || m_blob.Exploded)
 		{
 			m_blob = BlobScript.Create(p_level, this);
 		}

@@ -278,4 +278,22 @@ public class LevelFlowTests : GameTest
 		Assert.Equal(1, SessionData.Current.CurrentlyPlayedLevelIndex);
 		RunUntil(State.Game);
 	}
+
+	[Fact]
+	public void ALevelWonRestartedAndWonAgainWithTheSameMoveScoresTheSame()
+	{
+		Play(0);
+		Taps(0);
+		RunUntil(State.Victory);
+		Assert.Equal(400, m_game.TotalScore);
+		Press("RestartButton", "VictoryRestartLevelClick");
+		Run(1.5f);
+		Press("TutorialButton", "TutorialPanelClick");
+		RunUntil(State.Game);
+		Player.Frame();
+		Taps(0);
+		RunUntil(State.Victory);
+		Assert.Equal(400, m_game.TotalScore);
+		Assert.Equal(400, UserData.Current.GetScore(0));
+	}
 }
