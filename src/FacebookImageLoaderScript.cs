@@ -105,7 +105,7 @@ public class FacebookImageLoaderScript : MonoBehaviour{
 		if(avatar != null){
 			string l_fileName = m_userId + "_avatar";
 			byte[] l_bytes = avatar.EncodeToPNG();
-			FileStream l_outputStream = File.Open( Application.dataPath + "/" + l_fileName, FileMode.Create );
+			FileStream l_outputStream = File.Open( Application.persistentDataPath + "/" + l_fileName, FileMode.Create );
 			BinaryWriter l_binaryWriter = new BinaryWriter( l_outputStream );
 			l_binaryWriter.Write(l_bytes);
 			l_outputStream.Close();
@@ -128,12 +128,13 @@ public class FacebookImageLoaderScript : MonoBehaviour{
     public static Texture2D LoadAvatar(string p_baseFileName){
 	    Texture2D l_texture = new Texture2D(ImageSideSize, ImageSideSize, TextureFormat.ARGB32, false);
 		try{
-			FileStream l_fileStream = File.Open( Application.dataPath + "/" + p_baseFileName, FileMode.Open );
+			FileStream l_fileStream = File.Open( Application.persistentDataPath + "/" + p_baseFileName, FileMode.Open );
 			byte[] l_bytes = new byte[l_fileStream.Length];
 			l_fileStream.Read(l_bytes, 0, (int)l_fileStream.Length);
 			l_fileStream.Close();
 	       l_texture.LoadImage(l_bytes);
 		}catch{
+			return null;
 		}
 
         return l_texture;

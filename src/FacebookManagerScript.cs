@@ -161,6 +161,9 @@ public class FacebookManagerScript {
 
 	private void ScoresCallback(FBResult result){
 		if (result.Error != null){
+			if(NotifyScores != null){
+				NotifyScores();
+			}
 			return;
 		}
 

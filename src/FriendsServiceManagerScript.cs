@@ -231,8 +231,6 @@ public class FriendsServiceManagerScript : MonoBehaviour {
 	IEnumerator ManageServiceCall(WWW p_serviceCall, Action<WWW> p_localCallBack){
 		yield return p_serviceCall;
 		
-		m_currentState = STATE.IDLE;
-		
 		if (p_serviceCall.error != null) {
 			Debug.Log("Service error: " + p_serviceCall.error);
 		} else {
@@ -250,6 +248,7 @@ public class FriendsServiceManagerScript : MonoBehaviour {
 				m_serviceQueue[0].CallBack(p_serviceCall.error == null);
 			}
 			m_serviceQueue.RemoveAt(0);
+			m_currentState = STATE.IDLE;
 
 			if(m_serviceQueue.Count > 0){
 				Debug.Log("Process Service Queue");
@@ -259,6 +258,9 @@ public class FriendsServiceManagerScript : MonoBehaviour {
 	}
 
 	void ProcessScores(WWW p_response){
+		if(p_response.error != null){
+			return;
+		}
 		try{
 			LevelUsersScores = new Dictionary<string, int> [119];
 			byte[] bytes = p_response.bytes;
@@ -285,7 +287,7 @@ public class FriendsServiceManagerScript : MonoBehaviour {
 					}
 				}
 			}
-			ScoreWereRetrieved = p_response.error == null;
+			ScoreWereRetrieved = true;
 		}catch(Exception e){
 			Debug.LogError("Error parsing scores: " + e.StackTrace);
 			LevelUsersScores = null;

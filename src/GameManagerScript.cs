@@ -1272,6 +1272,7 @@ public class GameManagerScript : MonoBehaviour
 			Destroy(Node);
 		}
 		
+		m_currentLevelIndex = p_level;
 		InitLevelData();
 		GenerateLevel(p_level);
 		SetCurrentState(GameState.Intro);

@@ -179,6 +179,7 @@ public class GoPremiumPanelScript :MyUIPanelScript
             Unibiller.onBillerReady += onBillerReady;
             Unibiller.Initialise();
             m_wasUnibillInitialized = false;
+            m_timeOutTimer = 0.0f;
             ErrorWidget.SetActive(false);
             BuyItemsWidget.SetActive(false);
             LoadingWidget.SetActive(true);

@@ -118,11 +118,11 @@ public class LevelSelectionCameraManagerScript : MonoBehaviour
 
             // Hitting a limit kills the speed pushing into it so inertia does not keep pressing
             // against the edge.
-            if (pos.y == BottomLimit && CurrentScrollSpeed < 0)
+            if (pos.y == BottomLimit && CurrentScrollSpeed > 0)
             {
                 CurrentScrollSpeed = 0;
             }
-            else if (pos.y == TopLimit && CurrentScrollSpeed > 0)
+            else if (pos.y == TopLimit && CurrentScrollSpeed < 0)
             {
                 CurrentScrollSpeed = 0;
             }

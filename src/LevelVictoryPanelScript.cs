@@ -35,8 +35,8 @@ public class LevelVictoryPanelScript : MyUIPanelScript {
 		if (m_popupFinished && m_currentScore != m_targetScore)
 		{
 			// Steps by a share of the target per frame, e.g. target 3000 over 1.5 s at 60 fps adds
-			// 33 a frame; a score small enough to truncate to 0 never reaches its target.
-			m_currentScore += (int)(m_targetScore * Time.deltaTime / SCORE_DISPLAY_DURATION);
+			// 33 a frame, and at least 1 so a small score still reaches its target.
+			m_currentScore += Mathf.Max(1, (int)(m_targetScore * Time.deltaTime / SCORE_DISPLAY_DURATION));
 			if (m_currentScore > m_targetScore)
 			{
 				m_currentScore = m_targetScore;

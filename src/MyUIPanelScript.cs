@@ -99,6 +99,7 @@ public class MyUIPanelScript : MonoBehaviour {
 		tween.from = Vector3.one;
 		tween.to =Vector3.zero;
 		tween.duration = HideShowTweenDuration;
+		tween.delay = 0;
 		tween.onFinished.Clear();
 		tween.onFinished.Add(new EventDelegate(EndHideAnim));
 		tween.ResetToBeginning();

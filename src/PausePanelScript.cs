@@ -21,13 +21,13 @@ public class PausePanelScript : MyUIPanelScript {
 
 		Objectives[0].GetComponent<LevelObjectiveScript>().Setup(p_levelData.LevelObjectiveSpriteName, p_levelData.LevelObjectiveString);
 
-		// Target is the first star threshold not below the best score, e.g. thresholds
-		// 1000/2000/3000 and best 1500 give 2000; past all stars it stays the best score.
+		// Target is the first star threshold above the best score, e.g. thresholds
+		// 1000/2000/3000 and best 1500 or 1000 give 2000; past all stars it stays the best score.
 		int currentBestScore = UserData.Current.GetScore(p_levelIndex);
 		int scoreObjective = currentBestScore;
         for (int i = 0; i < p_levelData.StarsRequirements.Length; i++)
         {
-            if (p_levelData.StarsRequirements[i] >= currentBestScore)
+            if (p_levelData.StarsRequirements[i] > currentBestScore)
             {
 				scoreObjective = p_levelData.StarsRequirements[i];
                 break;

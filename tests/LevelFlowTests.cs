@@ -265,6 +265,16 @@ public class LevelFlowTests : GameTest
 	}
 
 	[Fact]
+	public void RestartGameFromAnotherLevelPlaysTheFirstLevel()
+	{
+		Play(1);
+		Press("GameManager", "RestartGame");
+		Run(1.5f);
+		Assert.NotNull(Find("TutorialButton"));
+		Assert.Same(LevelData.Levels[0], m_game.CurrentLevelData);
+	}
+
+	[Fact]
 	public void NextLevelAfterReplayingAnOldLevelLoadsItInPlace()
 	{
 		UserData.Current.SetScore(0, 400);

@@ -46,8 +46,14 @@ public class ServicesAndDebugTests : GameTest
 		Assert.NotNull(Find("FacebookLoginPanel"));
 		int l_bees = UserData.Current.BeesCount;
 
+		// The service sees each call of the chain once, the scores fetch queued by the user create's callback too.
+		TextWriter l_console = Console.Out;
+		StringWriter l_calls = new StringWriter();
+		Console.SetOut(l_calls);
 		Press("FacebookLoginButton", "FacebookLoginClick");
 		Run(1);
+		Console.SetOut(l_console);
+		Assert.Single(l_calls.ToString().Split('\n'), p_line => p_line.StartsWith("GameService: getScores"));
 
 		Assert.Equal(new[] { "Ann", "900", "Player", "400" }, new[] { Row(1, "Name"), Row(1, "Score"), Row(2, "Name"), Row(2, "Score") });
 		Assert.Null(Find("Friend3"));
@@ -96,6 +102,14 @@ public class ServicesAndDebugTests : GameTest
 			Press("RefreshErrorButton", "RefreshErrorClick");
 			Run(0.5f);
 			Assert.Equal("Ann", Row(1, "Name"));
+
+			// A later fetch that fails keeps the scores already shown.
+			LeaderboardPanelScript l_board = Find("LeaderboardPanel").GetComponent<LeaderboardPanelScript>();
+			Offline(true);
+			l_board.FriendsServices.GetScores("1000", null);
+			Run(0.5f);
+			l_board.RefreshCurrentState();
+			Assert.Equal("Ann", Row(1, "Name"));
 		}
 		finally
 		{
@@ -104,15 +118,24 @@ public class ServicesAndDebugTests : GameTest
 	}
 
 	[Fact]
+	public void AFailedFacebookScoresRequestStillAnswersItsCaller()
+	{
+		FacebookManagerScript.Init();
+		bool l_answered = false;
+		FacebookManagerScript.Instance.GetScores(3, delegate { l_answered = true; });
+		Assert.True(l_answered);
+	}
+
+	[Fact]
 	public void AvatarIsDownloadedSavedAndReadFromTheCacheForSixHours()
 	{
 		FB.IsLoggedIn = true;
 		FacebookImageLoaderScript l_loader = new GameObject("Avatar").AddComponent<FacebookImageLoaderScript>();
 		UITexture l_texture = l_loader.gameObject.AddComponent<UITexture>();
-		string l_file = Path.Combine(Application.dataPath, "2000_avatar");
+		string l_file = Path.Combine(Application.persistentDataPath, "2000_avatar");
 		l_loader.LoadPicture("2000");
 		Player.Frame();
-		Assert.Equal(File.ReadAllBytes(Path.Combine(Application.dataPath, "facebook_placeholder.png")), File.ReadAllBytes(l_file));
+		Assert.Equal(File.ReadAllBytes(Path.Combine(Application.persistentDataPath, "facebook_placeholder.png")), File.ReadAllBytes(l_file));
 
 		File.WriteAllBytes(l_file, new byte[] { 1, 2, 3 });
 		l_loader.LoadPicture("2000");

@@ -108,7 +108,7 @@ namespace Facebook
 			}
 			if (p_method == HttpMethod.GET && p_query.Contains("/picture?") && p_query.Contains("redirect=false"))
 			{
-				string l_path = Path.Combine(Application.dataPath, "facebook_placeholder.png");
+				string l_path = Path.Combine(Application.persistentDataPath, "facebook_placeholder.png");
 				if (!File.Exists(l_path))
 					File.WriteAllBytes(l_path, Convert.FromBase64String(PLACEHOLDER_PNG));
 				return new Dictionary<string, object> { { "data", new Dictionary<string, object> { { "url", "file://" + l_path } } } };

@@ -94,7 +94,7 @@ namespace UnityEngine
 		}
 		public static void Quit() { Player.QuitRequested = true; }
 		/// <summary>Env UNITY_DATA_PATH, else a folder under the temp folder; created.</summary>
-		public static string dataPath
+		public static string persistentDataPath
 		{
 			get
 			{
