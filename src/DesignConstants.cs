@@ -66,10 +66,9 @@ public class DesignConstants
 
 	
 	/// <summary>
-	/// Score steps that use other constants, so changing SLOT_MACHINE_100_TOKEN_PRICE or
-	/// EXTRA_ACTION_BONUS_SCORE moves steps 1 and 4 as well: 0, 200, 400, 800, 2000.
+	/// Points for an exploded blob, by its level.
 	/// </summary>
-	public static readonly List<int> 	BLOBS_SCORES						=	new List<int>(){0, SLOT_MACHINE_100_TOKEN_PRICE, 400, 800, EXTRA_ACTION_BONUS_SCORE};
+	public static readonly List<int> 	BLOBS_SCORES						=	new List<int>(){0, 200, 400, 800, 2000};
 
 	public const int FREE_BEES_FACEBOOK_LOGIN	= 	20;
 	public const int FREE_BEES_FOR_RATING		= 	15;
