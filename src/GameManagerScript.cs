@@ -126,11 +126,11 @@ public class GameManagerScript : MonoBehaviour
 		get{
 			// Index 9 runs the bomb tutorial and index 15 the magnet tutorial; the target node
 			// indexes must exist in those levels' node lists.
-			if(m_currentLevelIndex == 9)
+			if(m_currentLevelIndex == DesignConstants.BOMB_UNLOCK_LEVEL)
 			{
 				return LevelNodes[TutorialBombTargetNodeIndex];
 			}
-			else if(m_currentLevelIndex == 15)
+			else if(m_currentLevelIndex == DesignConstants.MAGNET_UNLOCK_LEVEL)
 			{
 				return LevelNodes[TutorialMagnetTargetNodeIndex]; 
 			}
@@ -203,13 +203,13 @@ public class GameManagerScript : MonoBehaviour
 		// each with 3 charges.
 		if(UserData.Current.Bonuses != null)
 		{
-			if(UserData.Current.Bonuses[0] == null && m_currentLevelIndex >= 9)
+			if(UserData.Current.Bonuses[0] == null && m_currentLevelIndex >= DesignConstants.FEATURE_UNLOCK_LEVEL_POWER_UP)
 			{
 				UserData.Current.Bonuses[0] = new Bonus(){m_type = Bonus.BONUS_TYPE.MOVES};
 				UserData.Current.Bonuses[1] = new Bonus(){m_type = Bonus.BONUS_TYPE.BOMB, Counter = 3};
 				UserData.Save();
 			}
-			else if(UserData.Current.Bonuses[2] == null && m_currentLevelIndex >= 15)
+			else if(UserData.Current.Bonuses[2] == null && m_currentLevelIndex >= DesignConstants.MAGNET_UNLOCK_LEVEL)
 			{
 				UserData.Current.Bonuses[2] = new Bonus(){m_type = Bonus.BONUS_TYPE.MAGNET, Counter = 3};
 				UserData.Save();
@@ -230,7 +230,7 @@ public class GameManagerScript : MonoBehaviour
 		{
 		case GameState.Intro:
 			m_uiScriptInstance.HideHud();
-			if(m_currentLevelIndex >= 3)
+			if(m_currentLevelIndex >= DesignConstants.MIN_LEVEL_FOR_BANNER_AD)
 			{
 				m_uiScriptInstance.ShowAd();
 			}
@@ -413,7 +413,7 @@ public class GameManagerScript : MonoBehaviour
 					NoMoreLivesPanel.GetComponent<NoMoreLivesPanelScript>().ShowUp();
 				}
 			}
-			else if(LevelData.IsLevelWithTutorial(m_currentLevelIndex) || (m_currentLevelIndex == 9 && !UserData.Current.IsBombTutorialDone) || (m_currentLevelIndex == 15 && !UserData.Current.IsMagnetTutorialDone))
+			else if(LevelData.IsLevelWithTutorial(m_currentLevelIndex) || (m_currentLevelIndex == DesignConstants.BOMB_UNLOCK_LEVEL && !UserData.Current.IsBombTutorialDone) || (m_currentLevelIndex == DesignConstants.MAGNET_UNLOCK_LEVEL && !UserData.Current.IsMagnetTutorialDone))
 			{
 				if(!TutorialPanel.activeSelf)
 				{
@@ -596,7 +596,7 @@ public class GameManagerScript : MonoBehaviour
 		m_uiScriptInstance.UpdateBonusHolder(CurrentLevelData.LType);
 		// The no-spawn icon is only shown from level index 21 on, even though the no-spawn rule
 		// itself applies on any level.
-		if(CurrentLevelData.LevelSpecialRule == LevelData.SpecialRule.NoSpawn && m_currentLevelIndex >= 21)
+		if(CurrentLevelData.LevelSpecialRule == LevelData.SpecialRule.NoSpawn && m_currentLevelIndex >= DesignConstants.FEATURE_UNLOCK_LEVEL_BLOB_RESPAWN)
 		{
 			m_uiScriptInstance.SetNoSpawnIcon(true);
 		}
@@ -605,11 +605,11 @@ public class GameManagerScript : MonoBehaviour
 			m_uiScriptInstance.SetNoSpawnIcon(false);
 		}
 		m_uiScriptInstance.DisplayHud();
-		if(m_currentLevelIndex == 9 && !UserData.Current.IsBombTutorialDone)
+		if(m_currentLevelIndex == DesignConstants.BOMB_UNLOCK_LEVEL && !UserData.Current.IsBombTutorialDone)
 		{
 			SetCurrentState(GameState.UITutorial);
 		}
-		else if(m_currentLevelIndex == 15 && !UserData.Current.IsMagnetTutorialDone)
+		else if(m_currentLevelIndex == DesignConstants.MAGNET_UNLOCK_LEVEL && !UserData.Current.IsMagnetTutorialDone)
 		{
 			SetCurrentState(GameState.UITutorial);
 		}
@@ -905,11 +905,11 @@ public class GameManagerScript : MonoBehaviour
 		{
 			Bounds ObjectBounds = new Bounds();
 			
-			if(m_currentLevelIndex == 15)
+			if(m_currentLevelIndex == DesignConstants.MAGNET_UNLOCK_LEVEL)
 			{
 				ObjectBounds = NGUIMath.CalculateAbsoluteWidgetBounds(TutorialMagnetStep1Target.transform);
 			}
-			else if(m_currentLevelIndex == 9)
+			else if(m_currentLevelIndex == DesignConstants.BOMB_UNLOCK_LEVEL)
 			{
 				ObjectBounds = NGUIMath.CalculateAbsoluteWidgetBounds(TutorialBombStep1Target.transform);
 			}
@@ -1512,14 +1512,14 @@ public class GameManagerScript : MonoBehaviour
 	{
 		// During a UI tutorial only the bonus slot being taught can be used: slot 1 on level 9 and
 		// slot 2 on level 15.
-		if(CurrentState != GameState.UITutorial || m_currentLevelIndex == 9)
+		if(CurrentState != GameState.UITutorial || m_currentLevelIndex == DesignConstants.BOMB_UNLOCK_LEVEL)
 		{
 			HandleBonus(1);
 		}
 	}
 	public void Bonus3SlotClick()
 	{
-		if(CurrentState != GameState.UITutorial || m_currentLevelIndex == 15)
+		if(CurrentState != GameState.UITutorial || m_currentLevelIndex == DesignConstants.MAGNET_UNLOCK_LEVEL)
 		{
 			HandleBonus(2);
 		}
@@ -1551,11 +1551,11 @@ public class GameManagerScript : MonoBehaviour
 					if(CurrentState == GameState.UITutorial)
 					{
 						Vector3 TargetPosition = Vector3.zero;
-						if(m_currentLevelIndex == 9)
+						if(m_currentLevelIndex == DesignConstants.BOMB_UNLOCK_LEVEL)
 						{
 							TargetPosition = TutorialTargetObject.transform.position;
 						}
-						else if(m_currentLevelIndex == 15)
+						else if(m_currentLevelIndex == DesignConstants.MAGNET_UNLOCK_LEVEL)
 						{
 							TargetPosition = TutorialTargetObject.transform.position;
 						}
@@ -1625,13 +1625,13 @@ public class GameManagerScript : MonoBehaviour
 			// shown again.
 			if(CurrentState == GameState.UITutorial)
 			{
-				if(m_currentLevelIndex == 9)
+				if(m_currentLevelIndex == DesignConstants.BOMB_UNLOCK_LEVEL)
 				{
 					Debug.Log("tutorial bomb done");
 					UserData.Current.IsBombTutorialDone = true;
 					UserData.Save();
 				}
-				else if(m_currentLevelIndex == 15)
+				else if(m_currentLevelIndex == DesignConstants.MAGNET_UNLOCK_LEVEL)
 				{
 					Debug.Log("tutorial magnet done");
 					UserData.Current.IsMagnetTutorialDone = true;
@@ -1649,7 +1649,7 @@ public class GameManagerScript : MonoBehaviour
 		if(CurrentLevelData.IsActionLimitedLevel)
 		{
 			CurrentBonus = Bonus.BONUS_TYPE.MOVES;
-			m_bonusActions += 5;
+			m_bonusActions += DesignConstants.MOVES_PER_PACK;
 			m_uiScriptInstance.UpdateGameLimitLeft(ActionsLeft.ToString());
 			BonusUsed();
 		}
@@ -1684,13 +1684,11 @@ public class GameManagerScript : MonoBehaviour
 
 	public void SetupPanels()
 	{
-		// Prices in in-game currency and the amounts given (3 magnets, 3 bombs, 5 moves) must
-		// match the Buy*Click handlers below.
-		BuyMagnetsPanel.GetComponent<BuyThingsPanelScript>().Setup(18, Localization.Get("Buy_Magnets"), string.Format(Localization.Get("Buy_Magnets_Description"), 3), BuyMagnetsClick);
-		BuyBombsPanel.GetComponent<BuyThingsPanelScript>().Setup(32, Localization.Get("Buy_Bombs"), string.Format(Localization.Get("Buy_Bombs_Description"), 3), BuyBombsClick);
-		BuyMovesPanel.GetComponent<BuyThingsPanelScript>().Setup(12, Localization.Get("Buy_Moves"), string.Format(Localization.Get("Buy_Moves_Description"), 5), BuyMovesClick);
-		BuyMoreMovesPanel.GetComponent<BuyThingsPanelScript>().Setup(18, Localization.Get("Buy_More_Moves"), string.Format(Localization.Get("Buy_More_Moves_Description"), 5), BuyMoreMovesClick);
-		BuyLivesPanel.GetComponent<BuyThingsPanelScript>().Setup(24, Localization.Get("Buy_Lives"), Localization.Get("Refill_All_Your_Lives"), BuyLivesClick);
+		BuyMagnetsPanel.GetComponent<BuyThingsPanelScript>().Setup(DesignConstants.MAGNET_BONUS_PRICE, Localization.Get("Buy_Magnets"), string.Format(Localization.Get("Buy_Magnets_Description"), DesignConstants.MAGNET_PER_BUY), BuyMagnetsClick);
+		BuyBombsPanel.GetComponent<BuyThingsPanelScript>().Setup(DesignConstants.BOMB_BONUS_PRICE, Localization.Get("Buy_Bombs"), string.Format(Localization.Get("Buy_Bombs_Description"), DesignConstants.BOMBS_PER_BUY), BuyBombsClick);
+		BuyMovesPanel.GetComponent<BuyThingsPanelScript>().Setup(DesignConstants.MOVES_PRICE, Localization.Get("Buy_Moves"), string.Format(Localization.Get("Buy_Moves_Description"), DesignConstants.MOVES_PER_PACK), BuyMovesClick);
+		BuyMoreMovesPanel.GetComponent<BuyThingsPanelScript>().Setup(DesignConstants.MORE_MOVES_PRICE, Localization.Get("Buy_More_Moves"), string.Format(Localization.Get("Buy_More_Moves_Description"), DesignConstants.MORE_MOVES_PER_BUY), BuyMoreMovesClick);
+		BuyLivesPanel.GetComponent<BuyThingsPanelScript>().Setup(DesignConstants.LIVES_REFILL_PRICE, Localization.Get("Buy_Lives"), Localization.Get("Refill_All_Your_Lives"), BuyLivesClick);
 	}
 
 	public void GetMoreMovesClick()
@@ -1727,9 +1725,9 @@ public class GameManagerScript : MonoBehaviour
 
 	public void BuyBombsClick()
 	{
-		if(UserData.Current.TryUseBees(32))
+		if(UserData.Current.TryUseBees(DesignConstants.BOMB_BONUS_PRICE))
 		{
-			UserData.Current.Bonuses[1].Counter+=3;
+			UserData.Current.Bonuses[1].Counter+=DesignConstants.BOMBS_PER_BUY;
 			UserData.Save();
 			m_uiScriptInstance.UpdateBonusHolder(CurrentLevelData.LType);
 			SoundManagerScript.PlaySound(PurchaseSound);
@@ -1743,9 +1741,9 @@ public class GameManagerScript : MonoBehaviour
 
 	public void BuyMagnetsClick()
 	{
-		if(UserData.Current.TryUseBees(18))
+		if(UserData.Current.TryUseBees(DesignConstants.MAGNET_BONUS_PRICE))
 		{
-			UserData.Current.Bonuses[2].Counter+=3;
+			UserData.Current.Bonuses[2].Counter+=DesignConstants.MAGNET_PER_BUY;
 			UserData.Save();
 			m_uiScriptInstance.UpdateBonusHolder(CurrentLevelData.LType);
 			SoundManagerScript.PlaySound(PurchaseSound);
@@ -1759,7 +1757,7 @@ public class GameManagerScript : MonoBehaviour
 
 	public void BuyMovesClick()
 	{
-		if(UserData.Current.TryUseBees(12))
+		if(UserData.Current.TryUseBees(DesignConstants.MOVES_PRICE))
 		{
 			// One charge of the moves bonus; each use adds 5 actions.
 			UserData.Current.Bonuses[0].Counter++;
@@ -1787,9 +1785,9 @@ public class GameManagerScript : MonoBehaviour
 
 	public void BuyMoreMovesClick()
 	{
-		if(UserData.Current.TryUseBees(18))
+		if(UserData.Current.TryUseBees(DesignConstants.MORE_MOVES_PRICE))
 		{
-			m_bonusActions+=5;
+			m_bonusActions+=DesignConstants.MORE_MOVES_PER_BUY;
 			OutOfLimitsPanel.GetComponent<OutOfLimitsPanelScript>().Hide();
 			SoundManagerScript.PlaySound(PurchaseSound);
 			if(UserData.Current.IsMusicOn)
@@ -1809,10 +1807,10 @@ public class GameManagerScript : MonoBehaviour
 
 	public void BuyMoreTimeClick()
 	{
-		if(UserData.Current.TryUseBees(18))
+		if(UserData.Current.TryUseBees(DesignConstants.MORE_TIME_PRICE))
 		{
 			// Elapsed time is lowered by 30 s, which gives 30 more seconds against the same limit.
-			CurrentLevelTime-=30f;
+			CurrentLevelTime-=DesignConstants.TIME_PER_BUY;
 			OutOfLimitsPanel.GetComponent<OutOfLimitsPanelScript>().Hide();
 			SoundManagerScript.PlaySound(PurchaseSound);
 			if(UserData.Current.IsMusicOn)
@@ -1832,9 +1830,9 @@ public class GameManagerScript : MonoBehaviour
 
 	public void BuyLivesClick()
 	{
-		if(UserData.Current.TryUseBees(24))
+		if(UserData.Current.TryUseBees(DesignConstants.LIVES_REFILL_PRICE))
 		{
-			UserData.Current.AddLives(5);
+			UserData.Current.AddLives(DesignConstants.MAX_LIVES);
 			SoundManagerScript.PlaySound(PurchaseSound);
 			AnalyticManagerScript.BuyLives(m_currentLevelIndex);
 		}
