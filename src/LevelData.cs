@@ -147,7 +147,7 @@ public class LevelData
     /// Only these indices trigger a tutorial; GetTutorialLevelId also names 15 and 9, which this
     /// check never reports.
     /// </summary>
-    static List<int> m_tutorialLeveList = new List<int>() { 0, 21, 29 };
+    static List<int> m_tutorialLeveList = new List<int>() { DesignConstants.FEATURE_UNLOCK_LEVEL_BLOB_TOUCH, DesignConstants.FEATURE_UNLOCK_LEVEL_BLOB_RESPAWN, DesignConstants.FEATURE_UNLOCK_LEVEL_BLOB_UPGRADE1 };
 
     public static bool IsLevelWithTutorial(int p_levelIndex)
     {
@@ -164,15 +164,15 @@ public class LevelData
     {
         switch(p_levelIndex)
         {
-            case 0:
+            case DesignConstants.FEATURE_UNLOCK_LEVEL_BLOB_TOUCH:
                 return "BlobTouch";
-            case 21:
+            case DesignConstants.FEATURE_UNLOCK_LEVEL_BLOB_RESPAWN:
                 return "BlobRespawn";
-            case 29:
+            case DesignConstants.FEATURE_UNLOCK_LEVEL_BLOB_UPGRADE1:
                 return "BlobUpgrade1";
-            case 15:
+            case DesignConstants.MAGNET_UNLOCK_LEVEL:
                 return "Magnet";
-            case 9:
+            case DesignConstants.BOMB_UNLOCK_LEVEL:
                 return "Bomb";
         }
 
@@ -207,10 +207,10 @@ public class LevelData
 
             // The map string has the form "nodes+links"; a map with no "+" leaves only one part,
             // and reading the link part then throws.
-            string[] _nodesAndLinksStringData = _mapString.Split(new string[] { "+" }, StringSplitOptions.None);
+            string[] _nodesAndLinksStringData = _mapString.Split(new string[] { NODES_AND_LINKS_SEPARATOR }, StringSplitOptions.None);
 
             //Parse the nodes
-            string[] _nodesStringData = _nodesAndLinksStringData[0].Split(new string[] { "#" }, StringSplitOptions.RemoveEmptyEntries);
+            string[] _nodesStringData = _nodesAndLinksStringData[0].Split(new string[] { NODES_SEPARATOR }, StringSplitOptions.RemoveEmptyEntries);
             _levelData.NodesData = new List<NodeData>();
 
             for (int j = 0; j < _nodesStringData.Length; j++)
@@ -219,7 +219,7 @@ public class LevelData
 
                 // Each node is "index;blobLevel;type;state", for example "3;;1;0" is node 3 with
                 // no blob level, type 1, state 0.
-                string[] _nodeContentStringData = _nodesStringData[j].Split(new string[] { ";" }, StringSplitOptions.None);
+                string[] _nodeContentStringData = _nodesStringData[j].Split(new string[] { NODE_AND_LINK_CONTENT_SEPARATOR }, StringSplitOptions.None);
 
                 _nodeData.Index = int.Parse(_nodeContentStringData[0]);
                 // An empty blob level cell leaves BlobLevel at its default instead of failing
@@ -237,7 +237,7 @@ public class LevelData
             }
 
             //Parse the links
-            string[] _linksStringData = _nodesAndLinksStringData[1].Split(new string[] { "|" }, StringSplitOptions.RemoveEmptyEntries);
+            string[] _linksStringData = _nodesAndLinksStringData[1].Split(new string[] { LINKS_SEPARATOR }, StringSplitOptions.RemoveEmptyEntries);
             _levelData.LinksData = new List<LinkData>();
 
             for (int j = 0; j < _linksStringData.Length; j++)
@@ -245,7 +245,7 @@ public class LevelData
                 LinkData _linkData = new LinkData();
 
                 // Each link is "start;end;type;state", where start and end are node indices.
-                string[] _linkContentStringData = _linksStringData[j].Split(new string[] { ";" }, StringSplitOptions.None);
+                string[] _linkContentStringData = _linksStringData[j].Split(new string[] { NODE_AND_LINK_CONTENT_SEPARATOR }, StringSplitOptions.None);
 
                 _linkData.StartNodeIndex = int.Parse(_linkContentStringData[0]);
                 _linkData.EndNodeIndex = int.Parse(_linkContentStringData[1]);

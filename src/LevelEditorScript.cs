@@ -184,11 +184,11 @@ public class LevelEditorScript : MonoBehaviour
 					l_data.BlobLevel = Nodes[i].transform.GetChild(0).GetComponent<LevelEditorBlobScript>().Level;
 				}
 				l_level.NodesData.Add(l_data);
-				l_nodes.Add(i + ";" + l_data.BlobLevel + ";" + (int)l_data.m_type + ";" + (int)l_data.m_state);
+				l_nodes.Add(i + LevelData.NODE_AND_LINK_CONTENT_SEPARATOR + l_data.BlobLevel + LevelData.NODE_AND_LINK_CONTENT_SEPARATOR + (int)l_data.m_type + LevelData.NODE_AND_LINK_CONTENT_SEPARATOR + (int)l_data.m_state);
 				foreach(LinkData l_link in Nodes[i].LinkedNodesData)
 				{
 					l_level.LinksData.Add(l_link);
-					l_links.Add(l_link.StartNodeIndex + ";" + l_link.EndNodeIndex + ";" + (int)l_link.m_type + ";" + (int)l_link.m_state);
+					l_links.Add(l_link.StartNodeIndex + LevelData.NODE_AND_LINK_CONTENT_SEPARATOR + l_link.EndNodeIndex + LevelData.NODE_AND_LINK_CONTENT_SEPARATOR + (int)l_link.m_type + LevelData.NODE_AND_LINK_CONTENT_SEPARATOR + (int)l_link.m_state);
 				}
 			}
 		}
