@@ -24,11 +24,9 @@ public class BuyLuckyCoinsPanelScript : MyUIPanelScript
     
     void Start()
     {
-        // These labels show the prices passed by Buy1 to Buy3 (9, 25 and 200), so both places have
-        // to change together.
-        BuyCoinsItems[0].GetComponent<BuyBerryCoinsListItemScript>().Setup((9).ToString());
-        BuyCoinsItems[1].GetComponent<BuyBerryCoinsListItemScript>().Setup((25).ToString());
-        BuyCoinsItems[2].GetComponent<BuyBerryCoinsListItemScript>().Setup((200).ToString());
+        BuyCoinsItems[0].GetComponent<BuyBerryCoinsListItemScript>().Setup(DesignConstants.SLOT_MACHINE_3_TOKEN_PRICE.ToString());
+        BuyCoinsItems[1].GetComponent<BuyBerryCoinsListItemScript>().Setup(DesignConstants.SLOT_MACHINE_10_TOKEN_PRICE.ToString());
+        BuyCoinsItems[2].GetComponent<BuyBerryCoinsListItemScript>().Setup(DesignConstants.SLOT_MACHINE_100_TOKEN_PRICE.ToString());
     }
 
     protected override void Update()
@@ -41,21 +39,21 @@ public class BuyLuckyCoinsPanelScript : MyUIPanelScript
     public void Buy1()
     {
         if (BuyClickAction != null)
-            BuyClickAction(9, 3);
+            BuyClickAction(DesignConstants.SLOT_MACHINE_3_TOKEN_PRICE, 3);
         Hide();
     }
 
     public void Buy2()
     {
         if (BuyClickAction != null)
-            BuyClickAction(25, 10);
+            BuyClickAction(DesignConstants.SLOT_MACHINE_10_TOKEN_PRICE, 10);
         Hide();
     }
 
     public void Buy3()
     {
         if (BuyClickAction != null)
-            BuyClickAction(200, 100);
+            BuyClickAction(DesignConstants.SLOT_MACHINE_100_TOKEN_PRICE, 100);
         Hide();
     }
 }

@@ -104,14 +104,14 @@ public class SlotMachineSceneManagerScript : MonoBehaviour
             case BonusSlotMachineScript.ResultType.BERRY:       // Silver coin
                 if (p_lootSize == BonusSlotMachineScript.LootSize.SMALL)
                 {
-                    UserData.Current.CoinCount += 3;
-                    l_amount = 3;
+                    UserData.Current.CoinCount += DesignConstants.BERRY_LOOT_SMALL;
+                    l_amount = DesignConstants.BERRY_LOOT_SMALL;
                     AnalyticManagerScript.SlotMachineLuckyCoinsSmallWin();
                 }
                 else
                 {
-                    UserData.Current.CoinCount += 10;
-                    l_amount = 10;
+                    UserData.Current.CoinCount += DesignConstants.BERRY_LOOT_BIG;
+                    l_amount = DesignConstants.BERRY_LOOT_BIG;
                     AnalyticManagerScript.SlotMachineLuckyCoinsBigWin();
                 }
                 MoneyCounterLabel.GetComponent<UILabel>().text = UserData.Current.CoinCount.ToString();
@@ -119,14 +119,14 @@ public class SlotMachineSceneManagerScript : MonoBehaviour
             case BonusSlotMachineScript.ResultType.BEES:        // Coin
                 if (p_lootSize == BonusSlotMachineScript.LootSize.SMALL)
                 {
-                    UserData.Current.AddBees(10);
-                    l_amount = 10;
+                    UserData.Current.AddBees(DesignConstants.BEES_LOOT_SMALL);
+                    l_amount = DesignConstants.BEES_LOOT_SMALL;
                     AnalyticManagerScript.SlotMachineBeesSmallWin();
                 }
                 else
                 {
-                    UserData.Current.AddBees(50);
-                    l_amount = 50;
+                    UserData.Current.AddBees(DesignConstants.BEES_LOOT_BIG);
+                    l_amount = DesignConstants.BEES_LOOT_BIG;
                     AnalyticManagerScript.SlotMachineBeesBigWin();
                 }
                 break;
@@ -135,28 +135,28 @@ public class SlotMachineSceneManagerScript : MonoBehaviour
                 {
                     // Bonus index 1 holds bombs and index 2 holds magnets, as this switch uses
                     // them.
-                    UserData.Current.Bonuses[1].Counter++;
-                    l_amount = 1;
+                    UserData.Current.Bonuses[1].Counter += DesignConstants.BONUS_LOOT_SMALL;
+                    l_amount = DesignConstants.BONUS_LOOT_SMALL;
                     AnalyticManagerScript.SlotMachineBombSmallWin();
                 }
                 else
                 {
-                    UserData.Current.Bonuses[1].Counter += 3;
-                    l_amount = 3;
+                    UserData.Current.Bonuses[1].Counter += DesignConstants.BONUS_LOOT_BIG;
+                    l_amount = DesignConstants.BONUS_LOOT_BIG;
                     AnalyticManagerScript.SlotMachineBombBigWin();
                 }
                 break;
             case BonusSlotMachineScript.ResultType.MAGNET:
                 if (p_lootSize == BonusSlotMachineScript.LootSize.SMALL)
                 {
-                    UserData.Current.Bonuses[2].Counter++;
-                    l_amount = 1;
+                    UserData.Current.Bonuses[2].Counter += DesignConstants.BONUS_LOOT_SMALL;
+                    l_amount = DesignConstants.BONUS_LOOT_SMALL;
                     AnalyticManagerScript.SlotMachineMagnetSmallWin();
                 }
                 else
                 {
-                    UserData.Current.Bonuses[2].Counter += 3;
-                    l_amount = 3;
+                    UserData.Current.Bonuses[2].Counter += DesignConstants.BONUS_LOOT_BIG;
+                    l_amount = DesignConstants.BONUS_LOOT_BIG;
                     AnalyticManagerScript.SlotMachineMagnetBigWin();
                 }
                 break;
