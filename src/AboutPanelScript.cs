@@ -24,7 +24,7 @@ public class AboutPanelScript : MyUIPanelScript
         aboutText += "Kim, Lee, Pat" + System.Environment.NewLine;
 
         AboutTextLabel.GetComponent<UILabel>().text = aboutText;
-        transform.FindChild("VersionNumber").GetComponent<UILabel>().text = "Berry Hill v1.0.5";
+        transform.FindChild("VersionNumber").GetComponent<UILabel>().text = "Berry Hill v" + DesignConstants.VERSION_NUMBER;
     }
 
     public void FacebookClick()
@@ -43,7 +43,7 @@ public class AboutPanelScript : MyUIPanelScript
             platform = "Unknown";
         #endif
 
-        Application.OpenURL("mailto:support@studio.example?subject=Berry Hill " + platform + " 1.0.5");
+        Application.OpenURL("mailto:support@studio.example?subject=Berry Hill " + platform + " " + DesignConstants.VERSION_NUMBER);
     }
 
 }

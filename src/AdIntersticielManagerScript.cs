@@ -7,8 +7,8 @@ public class AdIntersticielManagerScript : MonoBehaviour
     {
         if (!UserData.Current.IsPremium)
         {
-            // Below level 4 nothing is loaded, so Update never shows an interstitial.
-            if (UserData.Current.LastUnlockedLevel >= 4)
+            // Below MIN_LEVEL_FOR_INTERSTICIAL_ADS nothing is loaded, so Update never shows an interstitial.
+            if (UserData.Current.LastUnlockedLevel >= DesignConstants.MIN_LEVEL_FOR_INTERSTICIAL_ADS)
             {
                 GoogleMobileAd.controller.addEventListener("on_interstitial_ad_loaded", OnInterstisialsLoaded);
                 GoogleMobileAd.LoadInterstitialAd();
@@ -26,9 +26,9 @@ public class AdIntersticielManagerScript : MonoBehaviour
     {
         if (!UIPanelsManagerScript.IsAnyPanelVisible && !SessionData.Current.DidAskForRate && IsIntersticialLoaded)
         {
-            // The timestamp lives in SessionData, so the 8-minute gap also holds across instances
+            // The timestamp lives in SessionData, so the gap also holds across instances
             // of this script.
-            if (System.DateTime.Now.Subtract(SessionData.Current.TimeOfLastIntersticialAd).TotalMinutes >= 8)
+            if (System.DateTime.Now.Subtract(SessionData.Current.TimeOfLastIntersticialAd).TotalMinutes >= DesignConstants.TIME_BETWEEN_INSTERSTICIAL_ADS)
             {
                 GoogleMobileAd.ShowInterstitialAd();
                 SessionData.Current.TimeOfLastIntersticialAd = System.DateTime.Now;

@@ -77,7 +77,7 @@ public class DesignConstants
 	public const int EXTRA_ACTION_BONUS_SCORE	=	2000;
 	public const int EXTRA_TIME_BONUS_SCORE		=	1000;
 
-	public const int MIN_LEVEL_FOR__FOR_INTERSTICIAL_ADS			=	4;
+	public const int MIN_LEVEL_FOR_INTERSTICIAL_ADS			=	4;
 	public const int TIME_BETWEEN_INSTERSTICIAL_ADS			=	8;
 
 	public const int MIN_LEVEL_FOR_BANNER_AD			=	3;

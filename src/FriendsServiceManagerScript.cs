@@ -262,7 +262,7 @@ public class FriendsServiceManagerScript : MonoBehaviour {
 			return;
 		}
 		try{
-			LevelUsersScores = new Dictionary<string, int> [119];
+			LevelUsersScores = new Dictionary<string, int> [DesignConstants.PLAYABLE_LEVEL_COUNT];
 			byte[] bytes = p_response.bytes;
 			string l_scoresJson = System.Text.Encoding.UTF8.GetString(bytes, 0, bytes.Length);
 			if(!string.IsNullOrEmpty(l_scoresJson)){

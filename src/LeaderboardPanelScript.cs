@@ -36,9 +36,7 @@ public class LeaderboardPanelScript : MonoBehaviour
 	// Use this for initialization
 	void Start () 
 	{
-		// The 20 in this label is written separately from the 20 bees granted in
-		// FacebookLoginClick; change both together.
-		FacebookLoginDescriptionLabel.GetComponent<UILabel>().text = string.Format(Localization.Get("FacebookConnect_ExplainScores"), 20);
+		FacebookLoginDescriptionLabel.GetComponent<UILabel>().text = string.Format(Localization.Get("FacebookConnect_ExplainScores"), DesignConstants.FREE_BEES_FACEBOOK_LOGIN);
 	}
 
 	// Update is called once per frame
@@ -186,11 +184,11 @@ public class LeaderboardPanelScript : MonoBehaviour
 		{
 			if (FacebookManagerScript.IsLogged)
 			{
-				// The flag makes the 20-bee bonus and the analytics event happen once per save,
+				// The flag makes the free bees and the analytics event happen once per save,
 				// even across logout and login.
 				if (!UserData.Current.FacebookLoginFreeBeesGranted)
 				{
-					UserData.Current.AddBees(20);
+					UserData.Current.AddBees(DesignConstants.FREE_BEES_FACEBOOK_LOGIN);
 					UserData.Current.SetFacebookBonusCoinsGranted();
 					AnalyticManagerScript.FacebookLogin(UserData.Current.LastUnlockedLevel);
 				}

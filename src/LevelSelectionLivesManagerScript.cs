@@ -30,7 +30,7 @@ public class LevelSelectionLivesManagerScript : MonoBehaviour
     {
         m_lifeLabel.text = UserData.Current.CurrentLives.ToString();
        
-        if (UserData.Current.CurrentLives < 5)
+        if (UserData.Current.CurrentLives < DesignConstants.MAX_LIVES)
         {
             // Pads minutes and seconds to two digits, e.g. 4 min 7 s shows "04:07"; hours are not
             // shown.

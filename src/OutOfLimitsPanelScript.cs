@@ -42,15 +42,14 @@ public class OutOfLimitsPanelScript : MyUIPanelScript {
 		if(p_currentLevelData.IsActionLimitedLevel)
 		{
 			contentString = Localization.Get("Out_Of_Action_Panel_Content");
-			// The extension amounts and the price of 18 here are fixed in this panel.
-			getMoreString = string.Format(Localization.Get("Get_More_Moves"), 5) + " ";
-			valueString = 18.ToString();
+			getMoreString = string.Format(Localization.Get("Get_More_Moves"), DesignConstants.MORE_MOVES_PER_BUY) + " ";
+			valueString = DesignConstants.MORE_MOVES_PRICE.ToString();
 		}
 		else if(p_currentLevelData.IsTimeLimitedLevel)
 		{
 			contentString = Localization.Get("Out_Of_Time_Panel_Content");
-			getMoreString = string.Format(Localization.Get("Get_More_Time"), 30) + " ";
-			valueString = 18.ToString();
+			getMoreString = string.Format(Localization.Get("Get_More_Time"), DesignConstants.TIME_PER_BUY) + " ";
+			valueString = DesignConstants.MORE_TIME_PRICE.ToString();
 		}
 
 		ContentLabel.GetComponent<UILabel>().text = contentString;
