@@ -42,7 +42,7 @@ public class FacebookImageLoaderScript : MonoBehaviour{
 		// If a avatar is saved for the player, it's displayed
 		if(IsPictureSavedLocally){
 			LoadAvatarLocally();
-			UITexture l_texture = GetComponent<UITexture>() as UITexture;
+			UITexture l_texture = GetComponent<UITexture>();
 			if(l_texture != null){
 				l_texture.mainTexture = avatar;
 			}else{
@@ -87,7 +87,7 @@ public class FacebookImageLoaderScript : MonoBehaviour{
 
 		if (www.texture != null) {
 			avatar = www.texture;
-			UITexture l_texture = GetComponent<UITexture>() as UITexture;
+			UITexture l_texture = GetComponent<UITexture>();
 			if(l_texture != null){
 				l_texture.mainTexture = avatar;
 			}else{

@@ -98,8 +98,7 @@ public class FacebookManagerScript {
 		}
 
 		public FacebookUser(string p_json){
-			var dict = Json.Deserialize(p_json) as Dictionary<string, object>;
-			m_source = dict;
+			m_source = Json.Deserialize(p_json) as Dictionary<string, object>;
 		}
 
 		Dictionary<string,object> m_source;
@@ -130,10 +129,10 @@ public class FacebookManagerScript {
 
 		public static List<FacebookUser> FormatList(string p_sourceJson){
 			var dict = Json.Deserialize(p_sourceJson) as Dictionary<string, object>;
-			object hero;
+			object l_friendsObject;
 			List<object> l_friends = new List<object>();
-			if (dict.TryGetValue("friends", out hero)){
-				l_friends = (List<object>)((Dictionary<string, object>)hero)["data"];
+			if (dict.TryGetValue("friends", out l_friendsObject)){
+				l_friends = (List<object>)((Dictionary<string, object>)l_friendsObject)["data"];
 			}
 			
 			List<FacebookUser> l_formattedFriends = new List<FacebookUser>();
@@ -170,8 +169,7 @@ public class FacebookManagerScript {
 		Scores = new List<FacebookScore>();
 		var l_scores = DeserializeScores(result.Text);
 		foreach(object l_sourceScore in l_scores){
-			var d = (Dictionary<string, object>)l_sourceScore; 
-			Scores.Add(new FacebookScore(d));
+			Scores.Add(new FacebookScore(l_sourceScore));
 		}
 
 		Scores.Sort(delegate(FacebookScore firstObj,
@@ -196,11 +194,11 @@ public class FacebookManagerScript {
 
 	public static List<object> DeserializeScores(string response) {
 		var dict = Json.Deserialize(response) as Dictionary<string, object>;
-		object hero;
+		object l_dataObject;
 		List<object> l_scores = new List<object>();
-		if (dict.TryGetValue("data", out hero))
+		if (dict.TryGetValue("data", out l_dataObject))
 		{
-			l_scores = (List<object>)hero;
+			l_scores = (List<object>)l_dataObject;
 		}
 
 		return l_scores;

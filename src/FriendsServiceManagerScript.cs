@@ -217,9 +217,7 @@ public class FriendsServiceManagerScript : MonoBehaviour {
 			bodyRaw = encoding.GetBytes(jsonHash);
 	    }
 
-		var l_USERID = KEY;
-		
-		headers.Add(kTokenKey, MD5Core.GetHashString(l_USERID + (bodyRaw == null ? "GET" : "POST") + p_call.Api + l_USERID).ToLowerInvariant());
+		headers.Add(kTokenKey, MD5Core.GetHashString(KEY + (bodyRaw == null ? "GET" : "POST") + p_call.Api + KEY).ToLowerInvariant());
 		
 		// url is a string
 		

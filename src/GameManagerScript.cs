@@ -305,18 +305,16 @@ public class GameManagerScript : MonoBehaviour
 			if(CurrentLevelData.LType != LevelData.LevelType.VIP)
 			{
 				LevelCompletePanel.SetActive(false);
-				// Despite its name, this is the number of actions used or the time elapsed, not
-				// what remains.
-				float GameLimitLeft = 0.0f;
+				float GameLimitUsed = 0.0f;
 				if(CurrentLevelData.IsActionLimitedLevel)
 				{
-					GameLimitLeft = ActionCount;
+					GameLimitUsed = ActionCount;
 				}else if(CurrentLevelData.IsTimeLimitedLevel)
 				{
-					GameLimitLeft = CurrentLevelTime;
+					GameLimitUsed = CurrentLevelTime;
 				}
 				m_uiScriptInstance.DisplayStarPanel();
-				GetComponent<BerryPartyManagerScript>().Setup(CurrentLevelData, GameLimitLeft); 
+				GetComponent<BerryPartyManagerScript>().Setup(CurrentLevelData, GameLimitUsed); 
 			}
 			else
 			{
@@ -1146,32 +1144,31 @@ public class GameManagerScript : MonoBehaviour
 	}
 
 	/// <summary>
-	/// X bounds are read from the first and last node in list order. In the loop the names are
-	/// swapped: maxY ends as the lowest Y and minY as the highest. For Y from -350 to 350 the
+	/// X bounds are read from the first and last node in list order. For Y from -350 to 350 the
 	/// height is 700 and the centre Y is 350 - 350 = 0.
 	/// </summary>
 	void GenerateBoardBackground()
 	{
 		float minX = LevelNodes[0].transform.position.x;
 		float maxX = LevelNodes[LevelNodes.Count-1].transform.position.x;
-		float minY = LevelNodes[0].transform.position.y;
-		float maxY = LevelNodes[LevelNodes.Count-1].transform.position.y;
+		float maxY = LevelNodes[0].transform.position.y;
+		float minY = LevelNodes[LevelNodes.Count-1].transform.position.y;
 		foreach(GameObject node in LevelNodes)
 		{
-			if(node.transform.position.y < maxY)
-			{
-				maxY = node.transform.position.y;
-			}
-			if(node.transform.position.y > minY)
+			if(node.transform.position.y < minY)
 			{
 				minY = node.transform.position.y;
 			}
+			if(node.transform.position.y > maxY)
+			{
+				maxY = node.transform.position.y;
+			}
 		}
 		float Width = Mathf.Abs(minX-maxX);
-		float Height = Mathf.Abs(maxY-minY);
+		float Height = Mathf.Abs(minY-maxY);
 		BoardBackground.transform.GetChild(0).transform.localScale = new Vector3((Width/BoardBackgroundSideSize) + (2*BoardGameBorderMargin), (Height/BoardBackgroundSideSize) + (2*BoardGameBorderMargin), 1);
 
-		BoardBackground.transform.localPosition = new Vector3(minX + (Width/2.0f), minY - (Height/2.0f), 1.0f);
+		BoardBackground.transform.localPosition = new Vector3(minX + (Width/2.0f), maxY - (Height/2.0f), 1.0f);
 	}
 
 	/// <summary>

@@ -86,7 +86,7 @@ public class LevelEditorNodeScript : MonoBehaviour
 	/// <summary>
 	/// Matches a link in either direction, so (2,5) also removes a link stored as (5,2).
 	/// </summary>
-	public bool RemoveLink(int l_startIndex, int l_endIndex)
+	public bool RemoveLink(int p_startIndex, int p_endIndex)
 	{
 		if (LinkedNodesData != null)
 		{
@@ -94,8 +94,8 @@ public class LevelEditorNodeScript : MonoBehaviour
 			{
 				if (linkData != null)
 				{
-					if ((linkData.StartNodeIndex == l_startIndex && linkData.EndNodeIndex == l_endIndex) ||
-					    (linkData.StartNodeIndex == l_endIndex && linkData.EndNodeIndex == l_startIndex))
+					if ((linkData.StartNodeIndex == p_startIndex && linkData.EndNodeIndex == p_endIndex) ||
+					    (linkData.StartNodeIndex == p_endIndex && linkData.EndNodeIndex == p_startIndex))
 					{
 						// Returning straight after Remove is required; continuing the foreach
 						// after changing the list would throw.

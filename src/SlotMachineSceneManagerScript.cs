@@ -91,13 +91,13 @@ public class SlotMachineSceneManagerScript : MonoBehaviour
     /// Grants the prize for a win, saves it, and shows the result panel; it is called by the slot
     /// machine after the result delay.
     /// </summary>
-    public void ProcessWins(BonusSlotMachineScript.ResultType l_resultType, BonusSlotMachineScript.LootSize p_lootSize)
+    public void ProcessWins(BonusSlotMachineScript.ResultType p_resultType, BonusSlotMachineScript.LootSize p_lootSize)
     {
         Confetti.SetActive(true);
 
         int l_amount = 0;
 
-        switch (l_resultType)
+        switch (p_resultType)
         {
             // Small wins pay 3 tokens and big wins 10; the counter label is updated because tokens
             // are what this screen displays.
@@ -164,7 +164,7 @@ public class SlotMachineSceneManagerScript : MonoBehaviour
         UserData.Save();
         // Other panels are closed first so the result panel is the only one shown.
         UIPanelsManagerScript.HideAllPanels();
-        WonPanel.GetComponent<SlotMachineResultPanelScript>().SetupAndShow(l_resultType, l_amount);
+        WonPanel.GetComponent<SlotMachineResultPanelScript>().SetupAndShow(p_resultType, l_amount);
     }
 
     public void HideLootsAndConfetti()
