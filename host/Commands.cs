@@ -26,7 +26,7 @@ public static class Commands
 					Player.Run(Number(l_words[1]));
 					return "waited " + l_words[1] + " s, scene " + Player.CurrentScene;
 				case "press":
-					return Press(l_words[1], l_words[2], l_words.Length > 3 ? int.Parse(l_words[3]) : (int?)null);
+					return Press(l_words[1], l_words[2], l_words.Length > 3 ? int.Parse(l_words[3]) : null);
 				case "tap":
 					return Tap(l_words[1]);
 				case "drag":
@@ -123,7 +123,7 @@ public static class Commands
 	public static string Drag(float p_fromY, float p_toY)
 	{
 		UICamera.hoveredObject = Camera.main.gameObject;
-		float l_x = UnityEngine.Screen.width / 2f;
+		float l_x = Screen.width / 2f;
 		Player.SetTouch(new Vector2(l_x, p_fromY), TouchPhase.Began);
 		Player.Frame();
 		for (int i = 1; i <= 5; i++)

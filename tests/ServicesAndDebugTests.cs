@@ -140,13 +140,13 @@ public class ServicesAndDebugTests : GameTest
 		File.WriteAllBytes(l_file, new byte[] { 1, 2, 3 });
 		l_loader.LoadPicture("2000");
 		Player.Frame();
-		Assert.Equal(new byte[] { 1, 2, 3 }, ((Texture2D)l_texture.mainTexture).EncodeToPNG());
+		Assert.Equal(new byte[] { 1, 2, 3 }, l_texture.mainTexture.EncodeToPNG());
 
 		DateTime l_old = DateTime.Now.AddHours(-7);
 		PlayerPrefs.SetString("2000_avatar_date", l_old.Year + "|" + l_old.Month + "|" + l_old.Day + "|" + l_old.Hour);
 		l_loader.LoadPicture("2000");
 		Player.Frame();
-		Assert.NotEqual(3, ((Texture2D)l_texture.mainTexture).EncodeToPNG().Length);
+		Assert.NotEqual(3, l_texture.mainTexture.EncodeToPNG().Length);
 	}
 
 	[Fact]

@@ -100,11 +100,12 @@ public static class GameService
 		byte[] l_body = new byte[l_headers.TryGetValue("Content-Length", out l_value) ? int.Parse(l_value) : 0];
 		p_stream.ReadExactly(l_body);
 		Uri l_url = new Uri(new Uri("http://localhost"), l_lines[0].Split(' ')[1]);
-		l_headers.TryGetValue("api", out l_value);
+		string l_api;
+		l_headers.TryGetValue("api", out l_api);
 		string l_answer;
 		lock (m_lock)
-			l_answer = Answer(l_value, l_url, Encoding.UTF8.GetString(l_body));
-		Console.WriteLine("GameService: " + l_value + " -> " + (l_answer ?? "400"));
+			l_answer = Answer(l_api, l_url, Encoding.UTF8.GetString(l_body));
+		Console.WriteLine("GameService: " + l_api + " -> " + (l_answer ?? "400"));
 		byte[] l_bytes = Encoding.UTF8.GetBytes(l_answer ?? "{\"error\":\"bad request\"}");
 		string l_status = l_answer != null ? "200 OK" : "400 Bad Request";
 		byte[] l_response = Encoding.ASCII.GetBytes("HTTP/1.1 " + l_status + "\r\nContent-Type: application/json\r\nContent-Length: "
@@ -146,8 +147,8 @@ public static class GameService
 				case "getScores":
 					string l_id = p_url.Query.TrimStart('?').Split('&').First(x => x.StartsWith("user_id=")).Substring(8);
 					l_id = Uri.UnescapeDataString(l_id);
-					List<string> l_ids;
-					l_ids = m_friends.TryGetValue(l_id, out l_ids) ? new List<string>(l_ids) : new List<string>();
+					List<string> l_friendIds;
+					List<string> l_ids = m_friends.TryGetValue(l_id, out l_friendIds) ? new List<string>(l_friendIds) : new List<string>();
 					l_ids.Add(l_id);
 					Dictionary<string, object> l_levels = new Dictionary<string, object>();
 					foreach (KeyValuePair<string, Dictionary<string, long>> l_entry in m_scores)

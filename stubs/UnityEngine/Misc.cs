@@ -35,8 +35,7 @@ namespace UnityEngine
 			m_down = m_wantDown;
 			if (m_fedTouch.HasValue)
 			{
-				Touch t = m_fedTouch.Value;
-				m_touch = t;
+				m_touch = m_fedTouch;
 				m_fedTouch = null;
 			}
 		}
