@@ -24,7 +24,7 @@ public class FacebookImageLoaderScript : MonoBehaviour{
 			if(Screen.width <= 480){
                 return IMAGE_SIDE_SIZE_LOW;
             }else if(Screen.width <= 720){
-				return IMAGE_SIDE_SIZE_HIGH;
+				return IMAGE_SIDE_SIZE_MEDIUM;
             }
             return IMAGE_SIDE_SIZE_HIGH;
 		}

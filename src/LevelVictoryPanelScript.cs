@@ -46,7 +46,7 @@ public class LevelVictoryPanelScript : MyUIPanelScript {
 			StarCounterInPanelScript stars = StarCounter.GetComponent<StarCounterInPanelScript>();
 			for (int i = 0; i < 3; i++)
 			{
-				// Assumes p_starsRequirements holds at least three thresholds.
+				// Assumes m_starsRequirements holds at least three thresholds.
 				if (m_currentScore >= m_starsRequirements[i] && !stars.IsStarOn(i))
 				{
 					stars.LightUpStar(i);
